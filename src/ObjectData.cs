@@ -1,0 +1,6 @@
+using UnityEngine;
+public class ObjectData : MonoBehaviour
+{
+    public int ID;
+    public bool ActiveLua;
+}
