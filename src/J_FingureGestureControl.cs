@@ -22,7 +22,8 @@ public class J_FingureGestureControl : MonoBehaviour
     {
         UpSide = 0,
         Center,
-        DownSide
+        DownSide,
+        None
     }
 
     public struct LocalFingureProperty

@@ -56,7 +56,7 @@ public class J_MainUIControl : MonoBehaviour
     public GameObject[] vanishObjs;
     /// <summary>
     /// Latch so one swipe or tap switches mode only once; it is cleared when the finger state
-    /// returns to Null.
+    /// returns to none.
     /// </summary>
     private bool _hasChangePhoneMode;
     private bool _isFlashOn;
@@ -105,7 +105,7 @@ public class J_MainUIControl : MonoBehaviour
             return;
 
         // Shares the swipe latch, so a tap during an unfinished gesture is ignored until the
-        // finger state returns to Null.
+        // finger state returns to none.
         if (!_hasChangePhoneMode)
         {
             _hasChangePhoneMode = true;
@@ -199,7 +199,7 @@ public class J_MainUIControl : MonoBehaviour
 
         // Released finger re-arms the latch; this runs even when a switch just happened, so the
         // next gesture can switch again.
-        if (m_FingureState == J_FingureGestureControl.FingureState.Null)
+        if (m_FingureState == J_FingureGestureControl.FingureState.none)
         {
             _hasChangePhoneMode = false;
         }
@@ -409,7 +409,7 @@ public class J_MainUIControl : MonoBehaviour
     {
         // Clears the model only once parsing has been reached, so earlier states skip the tracking
         // cleanup.
-        if (GlobalVariables.currState >= GlobalDefine.currState.csParsed)
+        if (GlobalVariables.currState >= GlobalDefine.trackState.tsParsed)
         {
             _ClickToClearModel();
         }

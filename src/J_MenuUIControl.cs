@@ -74,7 +74,7 @@ public class J_MenuUIControl : MonoBehaviour
 
     public void _clearr(ConfirmDlg.ButtonType type)
     {
-        if (type == ConfirmDlg.ButtonType.BtnOk)
+        if (type == ConfirmDlg.ButtonType.btOK)
         {
             // Deletes only the data folder under persistent storage; nothing happens when it is
             // missing, but Lua state is reset either way.

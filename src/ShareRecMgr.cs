@@ -21,7 +21,7 @@ public class ShareRecMgr : MonoBehaviour
         Everyplay.ReadyForRecording += onReadyForRecording;
     }
 
-    void Destroy()
+    void OnDestroy()
     {
         Everyplay.RecordingStopped -= onRecordingStopped;
         Everyplay.ReadyForRecording -= onReadyForRecording;
