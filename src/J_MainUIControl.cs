@@ -81,6 +81,7 @@ public class J_MainUIControl : MonoBehaviour
         m_txtVideoTime.gameObject.SetActive(false);
         m_btnCancel.onClick.AddListener(_ClickToCancel);
         m_btnFlashLight.onClick.AddListener(_ClickToEnableFlashLight);
+        m_btnCameraChange.onClick.AddListener(_ClickBtnCameraChange);
         m_btnQuitModel.onClick.AddListener(_ClickToClearModel);
         m_btnQuitModel.gameObject.SetActive(false);
         m_btnCenter.onClick.AddListener(_ClickToCenter);

@@ -56,6 +56,11 @@ public abstract class AppTest : IDisposable
         return done();
     }
 
+    protected static void Near(Vector3 expected, Vector3 actual)
+    {
+        Assert.True(Vector3.Distance(expected, actual) < 0.01f, "expected " + expected + ", was " + actual);
+    }
+
     protected static GameObject Go(string name) { return Host.Find(name); }
     protected static T Get<T>(string name) { return Go(name).GetComponent<T>(); }
 

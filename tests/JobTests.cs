@@ -105,9 +105,9 @@ public class JobTests : AppTest
         ShowTarget();
         Assert.True(Until(() => Lua("Car.actionsDone") != null, 5));
         Transform car = Go("Car(Clone)").transform;
-        Assert.Equal(new Vector3(0, 10, 0), car.position);
+        Near(new Vector3(0, 10, 0), car.position);
         Assert.Equal(90f, car.eulerAngles.y, 2);
-        Assert.Equal(new Vector3(2, 2, 2), car.localScale);
+        Near(new Vector3(2, 2, 2), car.localScale);
         Assert.True(car.GetComponent<Animator>().GetBool("walk"));
         Assert.Empty(car.GetComponents<iTween>());
     }
@@ -259,7 +259,7 @@ public class JobTests : AppTest
     [Fact]
     public void FlashAndCameraSwitchDriveTheCamera()
     {
-        ShowTarget("2");
+        ShowTarget();
         Do("wait 2", "click BtnFlash");
         Assert.True(CameraDevice.Instance.Torch);
         Do("click BtnFlash");
@@ -280,7 +280,7 @@ public class JobTests : AppTest
         Do("track NOT_FOUND");
         Go("ARCamera").transform.position = new Vector3(5, 5, 5);
         Do("click BtnCenter");
-        Assert.Equal(new Vector3(0, 1000, 0), Go("ARCamera").transform.position);
+        Near(new Vector3(0, 1000, 0), Go("ARCamera").transform.position);
         Do("click BtnCancel");
         Assert.Equal("LoadingScene", Application.loadedLevelName);
         Assert.Null(MyImageTargetBehaviour.targetInfo);

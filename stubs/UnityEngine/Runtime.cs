@@ -32,6 +32,7 @@ namespace UnityEngine
     {
         static Touch[] m_Touches = new Touch[0];
         static bool m_WasDown;
+        static Vector3 m_Mouse;
         static bool m_DownThisFrame;
         static readonly Gyroscope m_Gyro = new Gyroscope();
 
@@ -47,13 +48,15 @@ namespace UnityEngine
                 next[i].phase = !had ? TouchPhase.Began : next[i].deltaPosition.magnitude > 0 ? TouchPhase.Moved : TouchPhase.Stationary;
             }
             m_Touches = next;
+            if (p.Length > 0) m_Mouse = p[0];
             m_DownThisFrame = p.Length > 0 && !m_WasDown;
             m_WasDown = p.Length > 0;
         }
 
         public static int touchCount { get { return m_Touches.Length; } }
         public static Touch GetTouch(int index) { return m_Touches[index]; }
-        public static Vector3 mousePosition { get { return m_Touches.Length > 0 ? (Vector3)m_Touches[0].position : Vector3.zero; } }
+        /// <summary>The first touch, or where the last touch ended.</summary>
+        public static Vector3 mousePosition { get { return m_Mouse; } }
         public static bool GetMouseButton(int button) { return button == 0 && m_Touches.Length > 0; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && m_DownThisFrame; }
         public static Vector3 acceleration { get { return Player.acceleration; } }
