@@ -108,7 +108,7 @@ public class JobTests : AppTest
         Near(new Vector3(0, 10, 0), car.position);
         Assert.Equal(90f, car.eulerAngles.y, 2);
         Near(new Vector3(2, 2, 2), car.localScale);
-        Assert.True(car.GetComponent<Animator>().GetBool("walk"));
+        Assert.True(car.GetComponent<Animator>().bools["walk"]);
         Assert.Empty(car.GetComponents<iTween>());
     }
 

@@ -242,4 +242,32 @@ public class RuleTests : AppTest
         Assert.Equal("GameObject Car Animator\n", File.ReadAllText(Data + "/d/101.assetbundle"));
         Assert.False(File.Exists(Data + "/d/101.lzma"));
     }
+
+    [Fact]
+    public void SceneHelpersFlipHideMeasureAndLoadBundles()
+    {
+        Player.LoadScene("MainScene");
+        GameObject parent = new GameObject("Parent");
+        GameObject child = new GameObject("Child");
+        child.transform.parent = parent.transform;
+        child.AddComponent<Renderer>();
+        child.SetActive(false);
+        MyHelper.setFlip(parent);
+        Assert.Equal(-Vector3.one, parent.transform.localScale);
+        MyHelper.showRender(parent, false);
+        Assert.False(child.GetComponent<Renderer>().enabled);
+        MyHelper.showChild(parent, true);
+        Assert.True(child.activeSelf);
+        int hour, min, sec;
+        MyHelper.getDateTimeBySecond(3725, out hour, out min, out sec);
+        Assert.Equal(new[] { 1, 2, 5 }, new[] { hour, min, sec });
+        Assert.Equal("07", MyHelper.fixString(7));
+        Camera camera = new GameObject("Cam").AddComponent<Camera>();
+        Vector3[] corners = MyHelper.GetCorners(camera, 10);
+        Near(new Vector3(-5.7735f * 1080 / 1920, 5.7735f, 10), corners[0]);
+        Near(new Vector3(5.7735f * 1080 / 1920, -5.7735f, 10), corners[3]);
+        File.WriteAllText(Data + "/clip.assetbundle", "AudioClip Song");
+        Assert.Equal("Song", MyHelper.Instance.loadResFromBundle(Data + "/clip.assetbundle").name);
+        Assert.Null(MyHelper.Instance.createGameObjectByBundle(Data + "/none.assetbundle"));
+    }
 }

@@ -61,7 +61,6 @@ namespace UnityEngine
         bool m_Active = true;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] types)
         {
             this.name = name;
@@ -151,7 +150,6 @@ namespace UnityEngine
         public override string name { get { return go.name; } set { go.name = value; } }
         public string tag { get { return go.tag; } set { go.tag = value; } }
         public Renderer renderer { get { return go.renderer; } }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
@@ -259,7 +257,6 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public Transform FindChild(string name) { return children.FirstOrDefault(c => c.name == name); }
-        public Transform Find(string name) { return FindChild(name); }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
 

@@ -160,9 +160,6 @@ namespace UnityEngine
             else m_Task = client.GetByteArrayAsync(url);
         }
         public bool isDone { get { return m_Task.IsCompleted; } }
-        public string error { get { return m_Task.IsFaulted ? m_Task.Exception.InnerException.Message : null; } }
-        public byte[] bytes { get { return m_Task.IsCompletedSuccessfully ? m_Task.Result : new byte[0]; } }
-        public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
         public AudioClip audioClip { get { return new AudioClip { name = Path.GetFileNameWithoutExtension(m_Url) }; } }
     }
 
@@ -192,7 +189,6 @@ namespace UnityEngine
     {
         public readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
     }
 
     public class AudioClip : Object { }

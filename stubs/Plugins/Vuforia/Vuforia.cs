@@ -13,14 +13,13 @@ namespace Vuforia
         public enum FocusMode { FOCUS_MODE_NORMAL, FOCUS_MODE_TRIGGERAUTO, FOCUS_MODE_CONTINUOUSAUTO, FOCUS_MODE_INFINITY, FOCUS_MODE_MACRO }
         public static readonly CameraDevice Instance = new CameraDevice();
         public CameraDirection Direction { get; private set; }
-        public bool Running { get; private set; }
         public bool Torch { get; private set; }
         public FocusMode Focus { get; private set; }
 
         public bool Init(CameraDirection direction) { Direction = direction; Debug.Log("Vuforia: camera init " + direction); return true; }
         public bool Deinit() { Debug.Log("Vuforia: camera deinit"); return true; }
-        public bool Start() { Running = true; Debug.Log("Vuforia: camera start"); return true; }
-        public bool Stop() { Running = false; Debug.Log("Vuforia: camera stop"); return true; }
+        public bool Start() { Debug.Log("Vuforia: camera start"); return true; }
+        public bool Stop() { Debug.Log("Vuforia: camera stop"); return true; }
         public bool SetFlashTorchMode(bool on) { Torch = on; Debug.Log("Vuforia: torch " + (on ? "on" : "off")); return true; }
         public bool SetFocusMode(FocusMode mode) { Focus = mode; Debug.Log("Vuforia: focus " + mode); return true; }
     }
