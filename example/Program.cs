@@ -97,7 +97,7 @@ public static class Host
     static void Tree(Transform t, int depth)
     {
         Console.WriteLine(new string(' ', depth * 2) + t.name + (t.gameObject.activeSelf ? "" : " (inactive)"));
-        foreach (Transform child in t) Tree(child, depth + 1);
+        for (int i = 0; i < t.childCount; i++) Tree(t.GetChild(i), depth + 1);
     }
 
     public static void Main(string[] args)

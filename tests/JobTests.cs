@@ -67,7 +67,7 @@ public class JobTests : AppTest
     public void RecognisedPictureDownloadsAndShowsItsContent()
     {
         ShowTarget();
-        string[] children = Content.Cast<Transform>().Select(t => t.name).ToArray();
+        string[] children = Enumerable.Range(0, Content.childCount).Select(i => Content.GetChild(i).name).ToArray();
         Assert.Equal(new[] { "Car(Clone)", "Audio_102", "Video_103" }, children);
         string local = Path.Combine(Data, "persistent/data/upload/1/1/101/");
         Assert.True(File.Exists(local + "101.assetbundle"));

@@ -182,7 +182,7 @@ namespace UnityEngine
         public static void print(object message) { Debug.Log(message); }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] internal List<Transform> children = new List<Transform>();
         [NonSerialized] Transform m_Parent;
@@ -257,7 +257,6 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public Transform FindChild(string name) { return children.FirstOrDefault(c => c.name == name); }
-        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
 
     public class RectTransform : Transform
