@@ -124,6 +124,7 @@ public static class Scenes
             content.AddComponent<J_ModelControl>().m_CamToModel = new Vector3(0, 0, 800);
             managers.AddComponent<_ResourceSceneContentCtrl>();
             ui.m_CancelTarget = J_MainUIControl._CancelTarget.ThemeWeb;
+            ui.m_ContentObject = content;
             GameObject web = new GameObject("WebView");
             WebViewLogic logic = web.AddComponent<WebViewLogic>();
             logic.m_webView = web.AddComponent<UniWebView>();
@@ -155,7 +156,6 @@ public static class Scenes
             ui.m_CloudRecoTrackableEventHandler = handler;
             ui.m_ARTargetObject = target;
         }
-        ui.m_ContentObject = content;
     }
 
     static J_MainUIControl BuildArCanvas(GameObject canvas)

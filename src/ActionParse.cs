@@ -381,6 +381,9 @@ public class ActionParse : MonoBehaviour
                                                                     "space", "world"));
                             break;
                         }
+                    default:
+                        doNextAction();
+                        break;
                 }
                 break;
             }
@@ -416,6 +419,9 @@ public class ActionParse : MonoBehaviour
                                                                     "space","world"));
                             break;
                         }
+                    default:
+                        doNextAction();
+                        break;
                 }
                 break;
             }
@@ -461,6 +467,9 @@ public class ActionParse : MonoBehaviour
                             
                             break;
                         }
+                    default:
+                        doNextAction();
+                        break;
                 }
                  break;
             }
@@ -481,6 +490,13 @@ public class ActionParse : MonoBehaviour
                 // Advances at once, without waiting for anything the Lua function starts.
                 // Consecutive Lua items therefore run in one frame, each nested inside the
                 // previous call.
+                doNextAction();
+                break;
+            }
+            default:
+            {
+                // An animator-only or unknown item, or a step without a known subtype, has nothing
+                // to wait for, so the run moves on at once.
                 doNextAction();
                 break;
             }
@@ -539,6 +555,8 @@ public class ActionParse : MonoBehaviour
             return TActionType.ttDealy;
         if (string.Equals(value, "luafunc"))
             return TActionType.ttLuaFunc;
+        if (string.Equals(value, "anistate"))
+            return TActionType.ttAni;
         return TActionType.ttUnKown;
     
     }

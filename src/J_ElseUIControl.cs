@@ -117,8 +117,7 @@ public class J_ElseUIControl : MonoBehaviour
             {
                 _hasFlapPage = true;
                 // A negative horizontal swipe turns to the next page and a positive one to the
-                // previous. Zero does nothing, and _hasFlapPage then stays true, so paging stops
-                // until the flag is cleared.
+                // previous. Zero turns nothing and clears the flag again.
                 _SwitchPages(J_FingureGestureControl.m_myFingureProp.m_SingleTotalDir.x);
             }
         }
@@ -152,6 +151,10 @@ public class J_ElseUIControl : MonoBehaviour
         else if (flapDir > 0)
         {
             StartCoroutine(_PageMoveToRight());
+        }
+        else
+        {
+            _hasFlapPage = false;
         }
     }
     IEnumerator _PageMoveToLeft()

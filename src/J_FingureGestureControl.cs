@@ -248,6 +248,12 @@ public class J_FingureGestureControl : MonoBehaviour
 
         m_myFingureProp.m_FingureState = FingureState.IsDoubleMotion;
 
+        // A new two-finger gesture starts from where its fingers land.
+        if (Input.GetTouch(0).phase == TouchPhase.Began || Input.GetTouch(1).phase == TouchPhase.Began)
+        {
+            m_oPos1 = Input.GetTouch(0).position;
+            m_oPos2 = Input.GetTouch(1).position;
+        }
         if (Input.GetTouch(0).phase == TouchPhase.Moved || Input.GetTouch(1).phase == TouchPhase.Moved)
         {
             Vector2 tempPos_1 = Input.GetTouch(0).position;

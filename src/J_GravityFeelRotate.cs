@@ -56,7 +56,7 @@ public class J_GravityFeelRotate : BasicBehaviour
     {
         Quaternion bfRotation = transform.localRotation;
         // Builds the target from the initial x and z plus the current y, then adds the roll.
-        transform.localEulerAngles = new Vector3(initRotation.x, transform.eulerAngles.y, initRotation.z);
+        transform.localEulerAngles = new Vector3(initRotation.x, transform.localEulerAngles.y, initRotation.z);
         transform.Rotate(Vector3.forward, angle, Space.Self);
         Quaternion afRotation = transform.localRotation;
         //Rotate from BeforeRotation to AfterRotation with constant speed<unit:angle/seconds>

@@ -540,6 +540,8 @@ public class J_MainUIControl : MonoBehaviour
     }
     void _ClickToCenter()
     {
+        if (m_ContentObject == null)
+            m_ContentObject = GameManager.Content;
         // 如果存在视频则不允许操作
         VideoPlaybackBehaviour[] vpbs = m_ContentObject.GetComponentsInChildren<VideoPlaybackBehaviour>(true);
         // Inactive children are included, so even a hidden video blocks recentring.

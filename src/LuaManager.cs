@@ -29,7 +29,8 @@ class LuaManager : MonoBehaviour
 
     void Start()
     {
-        doInit();
+        if (mgr == null)
+            doInit();
     }
 
     /// <summary>

@@ -186,6 +186,10 @@ public class MyHelper : MonoBehaviour
         if (!AssetBundles.ContainsKey(assetBundlePath))
         {
             bundle = AssetBundle.CreateFromFile(assetBundlePath);
+            if (bundle == null)
+            {
+                return null;
+            }
             AssetBundles.Add(assetBundlePath, bundle);
         }
         else
@@ -214,6 +218,10 @@ public class MyHelper : MonoBehaviour
         if (!AssetBundles.ContainsKey(assetBundlePath))
         {
             bundle = AssetBundle.CreateFromFile(assetBundlePath);
+            if (bundle == null)
+            {
+                return null;
+            }
             AssetBundles.Add(assetBundlePath, bundle);
         }
         else
@@ -267,7 +275,7 @@ public class MyHelper : MonoBehaviour
 
         SevenZip.Compression.LZMA.Encoder encoder = new SevenZip.Compression.LZMA.Encoder();
         FileStream source = new FileStream(inFile, FileMode.Open);
-        FileStream destination = new FileStream(outFile, FileMode.OpenOrCreate);
+        FileStream destination = new FileStream(outFile, FileMode.Create);
 
         encoder.WriteCoderProperties(destination);
         destination.Write(BitConverter.GetBytes(source.Length), 0, 8);
@@ -285,7 +293,7 @@ public class MyHelper : MonoBehaviour
     {
         SevenZip.Compression.LZMA.Decoder decoder = new SevenZip.Compression.LZMA.Decoder();
         FileStream input = new FileStream(inFile, FileMode.Open);
-        FileStream output = new FileStream(outFile, FileMode.OpenOrCreate);
+        FileStream output = new FileStream(outFile, FileMode.Create);
         byte[] properties = new byte[5];
         input.Read(properties, 0, 5);
 
@@ -473,7 +481,7 @@ public class MyHelper : MonoBehaviour
         reader.Close();
         return allStr;
     }
-    public static void writeFile(string path, string text, [Optional,DefaultParameterValue(FileMode.OpenOrCreate)]FileMode mode)
+    public static void writeFile(string path, string text, [Optional,DefaultParameterValue(FileMode.Create)]FileMode mode)
     {
         // Forcing OpenOrCreate for a missing file stops modes like Open or Truncate from throwing.
         if (!File.Exists(path))
@@ -493,7 +501,7 @@ public class MyHelper : MonoBehaviour
         string timeStr = System.DateTime.Now.ToString("HHmmss");
         // One log file per local day, named yyyyMMdd.log, with each entry prefixed by HHmmss.
         string logPath = Application.persistentDataPath + "/" + dateStr + ".log";
-        log = timeStr + ":" + log;
+        log = timeStr + ":" + log + "\n";
         writeFile(logPath, log, FileMode.Append);
     }
 
@@ -585,7 +593,6 @@ public class MyHelper : MonoBehaviour
     {
         DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
         startTime = startTime.AddSeconds(utc);
-        startTime = startTime.AddHours(8);//东八区
         return startTime;
     }
 
@@ -634,9 +641,10 @@ public class MyHelper : MonoBehaviour
         float projectionBase = theCamera.fieldOfView * 0.5f * Mathf.Deg2Rad;
         float aspectRatio = theCamera.aspect;
 
-        // Width divided by half the field of view in radians. Example: width 2 and fov 60 give 2 /
-        // 0.5236 ≈ 3.82, applied along the parent's local Y.
-        float distance = cubeWidth / projectionBase;
+        // Width divided by the half width of the view at distance 1, so the plane spans half the
+        // view. Example: width 2, fov 60 and aspect 0.5625 give 2 / (0.5774 * 0.5625) ≈ 6.16,
+        // applied along the parent's local Y.
+        float distance = cubeWidth / (Mathf.Tan(projectionBase) * aspectRatio);
         theCamera.transform.parent.localPosition = new Vector3(0, distance, 0);
     }
 

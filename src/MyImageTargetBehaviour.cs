@@ -81,7 +81,7 @@ public class MyImageTargetBehaviour : MonoBehaviour {
             string text = Gestures[key].Extend;
             result.Clear();
             var json = JsonMapper.ToObject(text);
-            for (int i = 0; i < finders.Length - 1; i++) {
+            for (int i = 0; i < finders.Length; i++) {
                 int index = MyHelper.getJsonIntValue(json, finders[i]);
                 result.Add(finders[i], index == 1 ? true : false);
             }

@@ -115,6 +115,7 @@ public class ShareRecMgr : MonoBehaviour
                 if (Application.internetReachability == NetworkReachability.NotReachable)
                 {
                     //分享失败
+                    HttpHelper.getInstance().OnNetWorkStateChangeEvent -= OnNetWorkStateChange;
                     ConfirmDlg.instance.Show("上传失败，请检查网络", false);
                     return;
                 }
@@ -124,6 +125,7 @@ public class ShareRecMgr : MonoBehaviour
             }
             catch (System.Exception ex)
             {
+                HttpHelper.getInstance().OnNetWorkStateChangeEvent -= OnNetWorkStateChange;
                 J_DownLoadingUICtrl.Inst.dismiss();
                 ConfirmDlg.instance.Show("上传失败，请检查网络", false);
                 MyHelper.showLogMsg(ex.ToString());

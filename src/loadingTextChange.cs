@@ -56,6 +56,10 @@ public class loadingTextChange : MonoBehaviour {
 		bool ret = MyHelper.getJsonBoolValue(json,"result");
 		int error = MyHelper.getJsonIntValue(json,"error");
 		if(!ret){
+			// A refusal stops the letters, so its text is not replaced by the timeout dialog; with
+			// no answer at all the timeout dialog still follows.
+			if(json != null)
+				StopAllCoroutines();
 			HideTitle();
 			string txt = GlobalDefine.getErrorInfo(error);
 			ConfirmDlg.instance.Show(txt,true,false,OnConfirm);

@@ -222,6 +222,8 @@ public class JobTests : AppTest
     public void RecordedVideoIsUploadedAndItsLinkShared()
     {
         Player.LoadScene("MainScene");
+        Do("wait 0.1");
+        Player.LoadScene("MainScene");
         Do("wait 0.1", "click TxtVideoMode");
         Assert.Equal(J_MainUIControl.JPhoneMode.VideoMode, J_MainUIControl.m_phoneMode);
         Do("click BtnTakePhoto");
@@ -231,7 +233,8 @@ public class JobTests : AppTest
         Do("click BtnStopVideo");
         Assert.True(Go("Downloading").activeSelf);
         Assert.True(Until(() => Output.Contains("VideoPlayPage.aspx?id="), 5));
-        Assert.Contains("Share: " + GlobalDefine.shareTitle, Output);
+        Do("wait 0.5");
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(Output, System.Text.RegularExpressions.Regex.Escape("Share: " + GlobalDefine.shareTitle)));
         Assert.Single(Directory.GetFiles(Path.Combine(Data, "persistent/DCIM/arimage")));
         Do("wait 0.1");
         Assert.False(Go("Downloading").activeSelf);
@@ -359,6 +362,14 @@ public class JobTests : AppTest
         Player.LoadScene("MainScene");
         Do("wait 0.1", "tilt 1 0 0", "wait 1");
         Assert.Equal(90f, Go("GravityIcon").transform.localEulerAngles.z, 1);
+        GameObject turned = new GameObject("Turned");
+        turned.transform.eulerAngles = new Vector3(0, 30, 0);
+        GameObject icon = new GameObject("Icon");
+        icon.transform.parent = turned.transform;
+        icon.AddComponent<J_GravityFeelRotate>();
+        float yaw = icon.transform.localEulerAngles.y;
+        Do("wait 1");
+        Assert.Equal(yaw, icon.transform.localEulerAngles.y, 1);
         Assert.Equal(60f * 853 / 640, Get<Camera>("ARCamera").fieldOfView, 2);
         Do("touch 540 960");
         Assert.Contains("Vuforia: focus FOCUS_MODE_NORMAL", Output);
@@ -372,13 +383,15 @@ public class JobTests : AppTest
         string plain = Path.Combine(Data, "plain.txt"), packed = Path.Combine(Data, "plain.lzma");
         MyHelper.saveFileEx(plain, new System.Collections.Generic.List<string> { "第一行", "second" });
         MyHelper.CompressFileLZMA(plain, packed);
-        File.Delete(plain);
+        File.WriteAllText(plain, new string('x', 500));
         MyHelper.DecompressFileLZMA(packed, plain, true);
         Assert.Equal(new[] { "第一行", "second" }, MyHelper.readFileEx(plain));
         Assert.False(File.Exists(packed));
+        MyHelper.writeFile(plain, "short");
+        Assert.Equal("short", File.ReadAllText(plain));
         MyHelper.writeLog("hello");
         MyHelper.writeLog("again");
         string log = File.ReadAllText(Path.Combine(Data, "persistent", DateTime.Now.ToString("yyyyMMdd") + ".log"));
-        Assert.EndsWith(":again", log);
+        Assert.EndsWith(":again\n", log);
     }
 }

@@ -55,10 +55,11 @@ public class RuleTests : AppTest
     {
         Player.LoadScene("MainScene");
         ActionParse actions = new GameObject("Box").AddComponent<ActionParse>();
-        actions.parseJson("{\"Actions\":[{\"items\":[{\"type\":\"jump\",\"subtype\":\"To\"},{\"type\":\"delay\",\"time\":1}]}]}");
+        actions.parseJson("{\"Actions\":[{\"items\":[{\"type\":\"jump\",\"subtype\":\"To\"},{\"type\":\"delay\",\"time\":1},{\"type\":\"anistate\"}]}]}");
         Assert.Equal(ActionParse.TActionType.ttUnKown, actions.m_Actions[0].actions[0].actionType);
         Assert.Equal(ActionParse.TValueType.ttUnKown, actions.m_Actions[0].actions[0].valueType);
         Assert.Equal(ActionParse.TActionType.ttDealy, actions.m_Actions[0].actions[1].actionType);
+        Assert.Equal(ActionParse.TActionType.ttAni, actions.m_Actions[0].actions[2].actionType);
         actions.parseJson("");
         Assert.Single(actions.m_Actions);
         actions.parseJson("{bad");
@@ -78,6 +79,10 @@ public class RuleTests : AppTest
         box.GetComponent<ActionParse>().doAction("{\"Actions\":[{\"items\":[" + step + "]},{\"items\":[]},{\"items\":[" + step + "]}]}");
         Do("wait 1");
         Near(new Vector3(4, 0, 0), box.transform.position);
+        string passOver = "{\"type\":\"anistate\",\"anistate\":\"walk\"},{\"type\":\"jump\"},{\"type\":\"move\",\"x\":5},";
+        box.GetComponent<ActionParse>().doAction("{\"Actions\":[{\"items\":[" + passOver + step + "]}]}");
+        Do("wait 1");
+        Near(new Vector3(5, 0, 0), box.transform.position);
         Assert.DoesNotContain("m_SubActionIndex", Output);
     }
 
@@ -111,6 +116,10 @@ public class RuleTests : AppTest
         Assert.Equal(2L, LuaManager.instance.doLuaFuncByFile("901.lua", "M901", "f", true)[0]);
         Assert.Null(LuaManager.instance.doLuaFuncByFile("901.lua", "M901", "missing", true));
         Assert.Null(LuaManager.instance.doLuaFuncByFile("902.lua", "M902", "f", true));
+        LuaManager.doDestroy();
+        Assert.Equal(1L, LuaManager.instance.doLuaFuncByFile("901.lua", "M901", "f", true)[0]);
+        Do("wait 0.1");
+        Assert.Equal(1L, LuaManager.instance.doLuaFuncByFile("901.lua", "M901", "f", true)[0]);
     }
 
     [Fact]
@@ -125,7 +134,9 @@ public class RuleTests : AppTest
         Assert.Equal(J_FingureGestureControl.FingureState.none, State);
         Do("wait 0.6", "touch 500 960", "drag 560 960", "drag 631 960", "up");
         Assert.Equal(J_FingureGestureControl.FingureState.SingleLongSlide, State);
-        Do("touch2 500 960 600 960", "drag2 501 960 601 960", "drag2 499 960 604 960");
+        Do("touch2 500 960 600 960", "drag2 501 960 601 960");
+        Assert.Equal(0f, J_FingureGestureControl.m_myFingureProp.m_DoubleScaleDelay);
+        Do("drag2 499 960 604 960");
         Assert.Equal(0f, J_FingureGestureControl.m_myFingureProp.m_DoubleScaleDelay);
         Do("drag2 490 960 620 960");
         Assert.Equal(19f, J_FingureGestureControl.m_myFingureProp.m_DoubleScaleDelay);
@@ -206,6 +217,11 @@ public class RuleTests : AppTest
         Assert.True(GlobalVariables.checkOption(GlobalDefine.optionType.otRec));
         Assert.False(GlobalVariables.checkOption(GlobalDefine.optionType.otCutImage));
         Assert.False(GlobalVariables.checkOption(GlobalDefine.optionType.otGyro));
+        MyImageTargetBehaviour.targetInfo.Gestures = new Dictionary<int, MyImageTargetBehaviour.GestureInfo> {
+            { 1, new MyImageTargetBehaviour.GestureInfo(1, 10, "{\"move\":1,\"turn\":1}") } };
+        Dictionary<string, bool> found = new Dictionary<string, bool>();
+        Assert.Equal(J_ModelControl._ModelEffectID.objMove, MyImageTargetBehaviour.targetInfo.CheckOption(J_FingureGestureControl.FingureState.SingleTap, ref found, "move", "turn"));
+        Assert.True(found["move"] && found["turn"]);
     }
 
     [Fact]
@@ -269,5 +285,18 @@ public class RuleTests : AppTest
         File.WriteAllText(Data + "/clip.assetbundle", "AudioClip Song");
         Assert.Equal("Song", MyHelper.Instance.loadResFromBundle(Data + "/clip.assetbundle").name);
         Assert.Null(MyHelper.Instance.createGameObjectByBundle(Data + "/none.assetbundle"));
+        File.WriteAllText(Data + "/broken.assetbundle", "garbage");
+        Assert.Null(MyHelper.Instance.createGameObjectByBundle(Data + "/broken.assetbundle"));
+        Assert.Null(MyHelper.Instance.loadResFromBundle(Data + "/broken.assetbundle"));
+        MyHelper.unLoadAssetBundles();
+        System.DateTime time = new System.DateTime(2026, 12, 16, 13, 0, 0);
+        Assert.Equal(time, MyHelper.ConvertIntDatetime(MyHelper.ConvertDateTimeInt(time)));
+        camera.transform.parent = new GameObject("Rig").transform;
+        GameObject video = new GameObject("Video");
+        video.AddComponent<Renderer>();
+        video.transform.localScale = new Vector3(2, 1, 1);
+        MyHelper.Instance.setVideoToCamera(camera, video.AddComponent<VideoPlaybackBehaviour>());
+        corners = MyHelper.GetCorners(camera, camera.transform.parent.localPosition.y);
+        Assert.Equal(2 * 2f, corners[1].x - corners[0].x, 3);
     }
 }

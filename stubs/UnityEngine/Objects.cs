@@ -175,6 +175,7 @@ namespace UnityEngine
             return Player.StartCoroutine(this, (IEnumerator)m.Invoke(this, null), methodName);
         }
         public void StopCoroutine(string methodName) { Player.coroutines.RemoveAll(c => c.owner == this && c.name == methodName); }
+        public void StopAllCoroutines() { Player.coroutines.RemoveAll(c => c.owner == this); }
         public void Invoke(string methodName, float time) { Player.invokes.Add(new Player.Invocation { owner = this, name = methodName, at = Time.time + time, rate = -1 }); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Player.invokes.Add(new Player.Invocation { owner = this, name = methodName, at = Time.time + time, rate = repeatRate }); }
         public void CancelInvoke(string methodName) { Player.invokes.RemoveAll(i => i.owner == this && i.name == methodName); }

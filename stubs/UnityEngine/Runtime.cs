@@ -114,7 +114,8 @@ namespace UnityEngine
 
     /// <summary>
     /// The stand-in's plain bundle format: one line "GameObject NAME [Component ...]" (a blank object
-    /// with a Renderer and the listed engine components) or "AudioClip NAME".
+    /// with a Renderer and the listed engine components) or "AudioClip NAME". Any other file fails to
+    /// load, as a file that is not a bundle does in the engine: CreateFromFile returns null.
     /// </summary>
     public class AssetBundle : Object
     {
@@ -122,8 +123,8 @@ namespace UnityEngine
         public static AssetBundle CreateFromFile(string path)
         {
             string[] words = File.ReadAllText(path).Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length < 2 || (words[0] != "AudioClip" && words[0] != "GameObject")) return null;
             AssetBundle bundle = new AssetBundle { name = Path.GetFileName(path) };
-            if (words.Length < 2) return bundle;
             if (words[0] == "AudioClip") bundle.mainAsset = new AudioClip { name = words[1] };
             else if (words[0] == "GameObject")
                 bundle.mainAsset = Player.BuildAsset(() =>
