@@ -84,7 +84,7 @@ public class AppLogic : MonoBehaviour
 
                     ConfigManager.stVersion version;
                     if (ConfigManager.localVersion.ContainsKey(info.subId))
-                        version = (ConfigManager.stVersion)ConfigManager.localVersion[info.subId];
+                        version = ConfigManager.localVersion[info.subId];
                     else
                     {
                         version = new ConfigManager.stVersion(0, 0);
@@ -147,7 +147,7 @@ public class AppLogic : MonoBehaviour
         downloadList.Remove(assetName);
         if (success)
         {
-            ConfigManager.stVersion oldVersion = (ConfigManager.stVersion)ConfigManager.localVersion[targetId];
+            ConfigManager.stVersion oldVersion = ConfigManager.localVersion[targetId];
             if (assetName.Contains(GlobalDefine.luaExt))
                 oldVersion.UpdateLuaVersion(version);
             else

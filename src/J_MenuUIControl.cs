@@ -35,11 +35,11 @@ public class J_MenuUIControl : MonoBehaviour
         {
             // Canvas-space screen width: e.g. 1080x1920 with reference height 1280 gives
             // 0.5625*1280 = 720.
-            _panelMoveDis = (float)Screen.width / (float)Screen.height * crtHeight;
+            _panelMoveDis = (float)Screen.width / Screen.height * crtHeight;
         }
         // Screen aspect over reference aspect: 1.0 when they match, above 1 on wider screens, so
         // the panel keeps pace with the top UI.
-        unFitRate = (float)Screen.width / (float)Screen.height / (crtWidth / crtHeight);
+        unFitRate = (float)Screen.width / Screen.height / (crtWidth / crtHeight);
 
         m_btnArScan.onClick.AddListener(_ClickToOpenOrCloseMenu);
         m_btnMenu.onClick.AddListener(_ClickToOpenOrCloseMenu);
@@ -152,7 +152,7 @@ public class J_MenuUIControl : MonoBehaviour
         m_panelMenu.transform.localScale = Vector3.one;
         Vector3 maskScaler = m_maskPanelMenu.transform.localScale;
         Vector3 panelMenuScaler = m_panelMenu.transform.localScale;
-        while (maskScaler.y < (float)1)
+        while (maskScaler.y < 1f)
         {
             maskScaler.y += Time.deltaTime * 3.5f;
             m_maskPanelMenu.transform.localScale = maskScaler;
@@ -173,7 +173,7 @@ public class J_MenuUIControl : MonoBehaviour
         m_maskPanelMenu.transform.localScale = new Vector3(1, 1, 1);
         Vector3 maskScaler = m_maskPanelMenu.transform.localScale;
         Vector3 panelMenuScaler = m_panelMenu.transform.localScale;
-        while (maskScaler.y > (float)0)
+        while (maskScaler.y > 0f)
         {
             maskScaler.y -= Time.deltaTime * 3.5f;
             m_maskPanelMenu.transform.localScale = maskScaler;

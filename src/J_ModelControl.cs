@@ -280,7 +280,7 @@ public class J_ModelControl : BasicBehaviour
             {
                 // A drag across the full screen width turns the model by m_RotationSpeed degrees,
                 // which is 150 by default.
-                transform.Rotate(Vector3.up, -fingureProp.m_SingleMoveDir.x / ((float)Screen.width) * m_RotationSpeed, Space.Self);
+                transform.Rotate(Vector3.up, -fingureProp.m_SingleMoveDir.x / Screen.width * m_RotationSpeed, Space.Self);
             }
         }
 
@@ -350,18 +350,18 @@ public class J_ModelControl : BasicBehaviour
     {
         fingureDelayDir = Vector3.zero;
         var tempDic = MyImageTargetBehaviour.targetInfo.Gestures;
-        switch ((int)fingureID)
+        switch (fingureID)
         {
-            case (int)J_FingureGestureControl._FingureGestureID._SingleMove:
+            case J_FingureGestureControl._FingureGestureID._SingleMove:
                 fingureDelayDir = J_FingureGestureControl._GetSingleMoveDelay();
                 break;
-            case (int)J_FingureGestureControl._FingureGestureID._DoubleMove:
+            case J_FingureGestureControl._FingureGestureID._DoubleMove:
                 fingureDelayDir = J_FingureGestureControl._GetDoubleMoveDelay();
                 break;
-            case (int)J_FingureGestureControl._FingureGestureID._DoubleScale:
+            case J_FingureGestureControl._FingureGestureID._DoubleScale:
                 fingureDelayDir = J_FingureGestureControl._GetDoubleScaleDelay();
                 break;
-            case (int)J_FingureGestureControl._FingureGestureID._DoubleRotate:
+            case J_FingureGestureControl._FingureGestureID._DoubleRotate:
                 fingureDelayDir = J_FingureGestureControl._GetDoubleClockwiseRotDelay();
                 break;
         }
@@ -372,13 +372,13 @@ public class J_ModelControl : BasicBehaviour
     #region 根据fingureID，Option，以及fingureDelayDir来触发模型效果
     public void _ModelEffect(_ModelEffectID effectID, Vector3 fingureDelayDir)
     {
-        switch ((int)effectID)
+        switch (effectID)
         {
-            case (int)(_ModelEffectID.objMove):
+            case _ModelEffectID.objMove:
                 break;
-            case (int)(_ModelEffectID.objRotate):
+            case _ModelEffectID.objRotate:
                 break;
-            case (int)(_ModelEffectID.objScale):
+            case _ModelEffectID.objScale:
                 break;
         }
 

@@ -179,13 +179,13 @@ class LuaManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The Lua update hooks run only when currState is 3 or higher, or in ResourceScene.
+    /// The Lua update hooks run only from tsParsed on, or in ResourceScene.
     /// </summary>
     void Update()
     {
         if (mgr != null)
         {
-            if ((int)GlobalVariables.currState >= 3 || Application.loadedLevelName.Equals("ResourceScene"))
+            if (GlobalVariables.currState >= GlobalDefine.trackState.tsParsed || Application.loadedLevelName.Equals("ResourceScene"))
             {
                 mgr.Update();
             }
@@ -195,7 +195,7 @@ class LuaManager : MonoBehaviour
     {
         if (mgr != null)
         {
-            if ((int)GlobalVariables.currState >= 3 || Application.loadedLevelName.Equals("ResourceScene"))
+            if (GlobalVariables.currState >= GlobalDefine.trackState.tsParsed || Application.loadedLevelName.Equals("ResourceScene"))
             {
                 mgr.LateUpate();
             }
@@ -206,7 +206,7 @@ class LuaManager : MonoBehaviour
     {
         if (mgr != null)
         {
-            if ((int)GlobalVariables.currState >= 3 || Application.loadedLevelName.Equals("ResourceScene"))
+            if (GlobalVariables.currState >= GlobalDefine.trackState.tsParsed || Application.loadedLevelName.Equals("ResourceScene"))
             {
                 mgr.FixedUpdate();
             }

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.InteropServices;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
@@ -481,7 +480,7 @@ public class MyHelper : MonoBehaviour
         reader.Close();
         return allStr;
     }
-    public static void writeFile(string path, string text, [Optional,DefaultParameterValue(FileMode.Create)]FileMode mode)
+    public static void writeFile(string path, string text, FileMode mode = FileMode.Create)
     {
         // Forcing OpenOrCreate for a missing file stops modes like Open or Truncate from throwing.
         if (!File.Exists(path))

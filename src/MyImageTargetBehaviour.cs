@@ -83,7 +83,7 @@ public class MyImageTargetBehaviour : MonoBehaviour {
             var json = JsonMapper.ToObject(text);
             for (int i = 0; i < finders.Length; i++) {
                 int index = MyHelper.getJsonIntValue(json, finders[i]);
-                result.Add(finders[i], index == 1 ? true : false);
+                result.Add(finders[i], index == 1);
             }
             return (J_ModelControl._ModelEffectID)option;
         }
@@ -165,33 +165,33 @@ public class MyImageTargetBehaviour : MonoBehaviour {
             for (int i = 0; i < data1.Count; i++)
             {
                 SubTargetInfo subInfo = new SubTargetInfo();
-                subInfo.subId = MyHelper.getJsonIntValue(data1[i] as JsonData, "SUBID");
-                subInfo.targetId = MyHelper.getJsonIntValue(data1[i] as JsonData, "TARGETID");
-                subInfo.type = MyHelper.getJsonIntValue(data1[i] as JsonData, "TYPE");
-                subInfo.value = MyHelper.getJsonStringValue(data1[i] as JsonData, "VALUE");
+                subInfo.subId = MyHelper.getJsonIntValue(data1[i], "SUBID");
+                subInfo.targetId = MyHelper.getJsonIntValue(data1[i], "TARGETID");
+                subInfo.type = MyHelper.getJsonIntValue(data1[i], "TYPE");
+                subInfo.value = MyHelper.getJsonStringValue(data1[i], "VALUE");
                 //ext
-                subInfo.ext = MyHelper.getJsonStringValue(data1[i] as JsonData, "EXT");
+                subInfo.ext = MyHelper.getJsonStringValue(data1[i], "EXT");
                 if (!isPlainFileName(subInfo.subId + "." + subInfo.ext))
                 {
                     MyHelper.showLogMsg("invalid ext:" + subInfo.ext);
                     continue;
                 }
-                subInfo.scaleX = MyHelper.getJsonFloatValue(data1[i] as JsonData, "SCALEX");
-                subInfo.scaleY = MyHelper.getJsonFloatValue(data1[i] as JsonData, "SCALEY");
-                subInfo.scaleZ = MyHelper.getJsonFloatValue(data1[i] as JsonData, "SCALEZ");
-                subInfo.rotationX = MyHelper.getJsonFloatValue(data1[i] as JsonData, "ROTATIONX");
-                subInfo.rotationY = MyHelper.getJsonFloatValue(data1[i] as JsonData, "ROTATIONY");
-                subInfo.rotationZ = MyHelper.getJsonFloatValue(data1[i] as JsonData, "ROTATIONZ");
-                subInfo.posX = MyHelper.getJsonFloatValue(data1[i] as JsonData, "POSX");
-                subInfo.posY = MyHelper.getJsonFloatValue(data1[i] as JsonData, "POSY");
-                subInfo.posZ = MyHelper.getJsonFloatValue(data1[i] as JsonData, "POSZ");
-                subInfo.actions = MyHelper.getJsonStringValue(data1[i] as JsonData, "ACTIONS");
-                subInfo.resVersion = MyHelper.getJsonIntValue(data1[i] as JsonData, "VERSION");
-                subInfo.luaVersion = MyHelper.getJsonIntValue(data1[i] as JsonData, "LUA_VERSION");
+                subInfo.scaleX = MyHelper.getJsonFloatValue(data1[i], "SCALEX");
+                subInfo.scaleY = MyHelper.getJsonFloatValue(data1[i], "SCALEY");
+                subInfo.scaleZ = MyHelper.getJsonFloatValue(data1[i], "SCALEZ");
+                subInfo.rotationX = MyHelper.getJsonFloatValue(data1[i], "ROTATIONX");
+                subInfo.rotationY = MyHelper.getJsonFloatValue(data1[i], "ROTATIONY");
+                subInfo.rotationZ = MyHelper.getJsonFloatValue(data1[i], "ROTATIONZ");
+                subInfo.posX = MyHelper.getJsonFloatValue(data1[i], "POSX");
+                subInfo.posY = MyHelper.getJsonFloatValue(data1[i], "POSY");
+                subInfo.posZ = MyHelper.getJsonFloatValue(data1[i], "POSZ");
+                subInfo.actions = MyHelper.getJsonStringValue(data1[i], "ACTIONS");
+                subInfo.resVersion = MyHelper.getJsonIntValue(data1[i], "VERSION");
+                subInfo.luaVersion = MyHelper.getJsonIntValue(data1[i], "LUA_VERSION");
                 //flag
-                subInfo.flag = MyHelper.getJsonIntValue(data1[i] as JsonData, "FLAG");
-                subInfo.flag1 = MyHelper.getJsonIntValue(data1[i] as JsonData, "FLAG1");
-                subInfo.flag2 = MyHelper.getJsonIntValue(data1[i] as JsonData, "FLAG2");
+                subInfo.flag = MyHelper.getJsonIntValue(data1[i], "FLAG");
+                subInfo.flag1 = MyHelper.getJsonIntValue(data1[i], "FLAG1");
+                subInfo.flag2 = MyHelper.getJsonIntValue(data1[i], "FLAG2");
 
                 targetInfo.subTargets.Add(subInfo.subId, subInfo);
 
@@ -258,7 +258,7 @@ public class MyImageTargetBehaviour : MonoBehaviour {
             else
             {
                 m_IsNew = true;
-                DownloadHelperEx.instance.onDownLoadSuccess = new DownloadHelperEx.downloadSuccess(downloadSuccess);
+                DownloadHelperEx.instance.onDownLoadSuccess = downloadSuccess;
                 DownloadHelperEx.instance.downLoad(assets);
             }
     	} 
