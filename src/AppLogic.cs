@@ -23,8 +23,6 @@ public class AppLogic : MonoBehaviour
     public void setModelID(int Lid)
     {
         reset();
-        string path = GlobalVariables.getAppResourcePath(Lid) ;
-
         HttpHelper.getWebResource(Lid, onResponse);
     }
 

@@ -16,7 +16,7 @@ class CameraManager
 
     }
 
-    static CameraManager instance = instance;
+    static CameraManager instance;
 
     public static CameraManager getInstance()
     {

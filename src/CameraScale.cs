@@ -21,8 +21,7 @@ public class CameraScale : MonoBehaviour {
         Camera componentCamera =  GetComponent<Camera>();
         // For example, a 1080×1920 portrait screen gives round(480/1080×1920) = 853, so the field
         // of view is multiplied by 853/640 ≈ 1.33. Otherwise the factor is 800/640 = 1.25.
-        float adDx = fixedHeight / 640f;
-        componentCamera.fieldOfView *= adDx;
+        componentCamera.fieldOfView *= fixedHeight / 640f;
 	}
 
 }

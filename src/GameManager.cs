@@ -55,7 +55,7 @@ using UnityEngine;
             if(Content != null && Content.transform.childCount > 0)
             {
                 MyHelper.showLogMsg("--GetContentModelControl");
-                J_ModelControl ctrl = Content.GetComponent<J_ModelControl>(); ;
+                J_ModelControl ctrl = Content.GetComponent<J_ModelControl>();
                 if(ctrl)
                 {
                     MyHelper.showLogMsg("--GyroThenRestModelPos");

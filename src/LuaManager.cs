@@ -152,7 +152,7 @@ class LuaManager : MonoBehaviour
         moduleName = moduleName.Replace("(Clone)", string.Empty);
         if (needLoad)
         {
-            object[] mObjs = mgr.lua.DoString(luaText, chunkName);
+            mgr.lua.DoString(luaText, chunkName);
             m_Modules.Add(moduleName);
         }
         // An empty module name calls funcName as a global. Otherwise the call is "Module.func".
@@ -166,8 +166,6 @@ class LuaManager : MonoBehaviour
         {
             return null;
         }
-
-        int length = args.Length;
 
         return func.Call(args);
     }

@@ -76,8 +76,7 @@ public class MyHelper : MonoBehaviour
             return 0;
         }
 
-        int result = int.Parse(str);
-        return result;
+        return int.Parse(str);
     }
 
     public static float getJsonFloatValue(JsonData json, string key)
@@ -88,8 +87,7 @@ public class MyHelper : MonoBehaviour
             return 0.0f;
         }
 
-        float result = float.Parse(str);
-        return result;
+        return float.Parse(str);
     }
 
     /// <summary>
@@ -97,10 +95,7 @@ public class MyHelper : MonoBehaviour
     /// </summary>
     public static bool getJsonBoolValueEx(JsonData json, string key)
     {
-        int result = getJsonIntValue(json, key);
-
-        bool isYes = result == 1 ? true : false;
-        return isYes;
+        return getJsonIntValue(json, key) == 1;
     }
 
     /// <summary>
@@ -115,8 +110,7 @@ public class MyHelper : MonoBehaviour
             return false;
         }
 
-        bool result = bool.Parse(str);
-        return result;
+        return bool.Parse(str);
     }
 
 
@@ -128,8 +122,7 @@ public class MyHelper : MonoBehaviour
             return null;
         }
 
-        GameObject go = (GameObject)Instantiate(p);
-        return go;
+        return (GameObject)Instantiate(p);
     }
 
     /// <summary>
@@ -159,15 +152,13 @@ public class MyHelper : MonoBehaviour
     //-------------从resource文件读取GameObject--------------
     public static GameObject loadPrefabByResource(string path)
     {
-        GameObject go = Resources.Load(path) as GameObject;
-        return go;
+        return Resources.Load(path) as GameObject;
     }
 
     //-------------从Assets文件读取GameObject--------------
     public static UnityEngine.Object loadPrefabFromAssets(string path)
     {
-        UnityEngine.Object go = Resources.Load(path, typeof(GameObject));
-        return go;
+        return Resources.Load(path, typeof(GameObject));
     }
 
 
@@ -201,8 +192,7 @@ public class MyHelper : MonoBehaviour
         {
             return null;
         }
-        GameObject go = (GameObject)Instantiate(p);
-        return go;
+        return (GameObject)Instantiate(p);
     }
 
     //通用的文件加载方法
@@ -228,8 +218,7 @@ public class MyHelper : MonoBehaviour
             bundle = AssetBundles[assetBundlePath];
         }
 
-        UnityEngine.Object obj = bundle.mainAsset;
-        return obj;
+        return bundle.mainAsset;
     }
 
     public static void showWarningMsg(string content)
@@ -579,10 +568,8 @@ public class MyHelper : MonoBehaviour
     /// </summary>
     public static double ConvertDateTimeInt(DateTime time)
     {
-        double intResult = 0;
         DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
-        intResult = (time - startTime).TotalSeconds;
-        return intResult;
+        return (time - startTime).TotalSeconds;
     }
 
     /// <summary>

@@ -91,8 +91,7 @@ public class ShareRecMgr : MonoBehaviour
             // within the same second share a name.
             string remotefileName = GlobalVariables.UserId.ToString() + "_" + dateStr + ".mp4";
 
-            string cachePath = string.Empty;
-            cachePath = ExtendHelper.instance.copyFileToCamera(filepath, "arimage", remotefileName);
+            string cachePath = ExtendHelper.instance.copyFileToCamera(filepath, "arimage", remotefileName);
             try
             {
                 if (!File.Exists(cachePath))
