@@ -281,14 +281,14 @@ using System.Collections.Generic;
             objName = objName.Replace("(Clone)", string.Empty);
             string fun = string.Format("{0}_{1}_{2}_{3}",objName,startFrame, Frame_Event,aniName);
 
-            object[] param1 = new string[values.Length-2];
+            object[] args = new string[values.Length-2];
 
             for(int i = 2;i < values.Length;i++)
             {
-                param1[i-2] = values[i];
+                args[i-2] = values[i];
             }
             // The extra arguments reach Lua as one array after gameObject, not as separate values.
-            doLuaFunctionEx(fun,gameObject,param1);
+            doLuaFunctionEx(fun,gameObject,args);
         }
         protected virtual void doTrackableStateChanged(string str)
         {

@@ -69,9 +69,9 @@ public class ConfigManager : MonoBehaviour
     {
         // Resources.Load returns null when Configs/config is missing, and the next line then
         // throws.
-        TextAsset fileDate = (TextAsset)Resources.Load("Configs/config", typeof(TextAsset));
+        TextAsset configAsset = (TextAsset)Resources.Load("Configs/config", typeof(TextAsset));
         
-        string jsonText = fileDate.text;
+        string jsonText = configAsset.text;
         JsonData JsonValue = JsonMapper.ToObject(jsonText);
 
         string default_user = MyHelper.getJsonStringValue(JsonValue, "default_user");

@@ -33,19 +33,19 @@ using UnityEngine;
         }
          public void EnableGyro(bool isEnable)
         {
-            var gryoCtrl = Camera.main.GetComponent<J_GyroController>();
-            if(gryoCtrl)
+            var gyroCtrl = Camera.main.GetComponent<J_GyroController>();
+            if(gyroCtrl)
             {
                 if(isEnable)
                 {
                     // The model is reset 0.2 s after the gyro is turned on, and only when Content
                     // has children.
                     Invoke("ResetModelPos",0.2f);
-                    gryoCtrl.SetGyroEnable(true);
+                    gyroCtrl.SetGyroEnable(true);
                 }
                 else
                 {
-                    gryoCtrl.SetGyroEnable(isEnable);
+                    gyroCtrl.SetGyroEnable(isEnable);
                 }
             }
         }

@@ -28,17 +28,17 @@ public class J_ElseUIControl : MonoBehaviour
     // Use this for initialization
     void Start ()
     {
-        float appWplit = GetComponentInParent<CanvasScaler>().referenceResolution.x;
-        float appHplit = GetComponentInParent<CanvasScaler>().referenceResolution.y;
+        float refWidth = GetComponentInParent<CanvasScaler>().referenceResolution.x;
+        float refHeight = GetComponentInParent<CanvasScaler>().referenceResolution.y;
         //注意计算出参考分辨率和当前分辨率的比例
         if (GetComponentInParent<CanvasScaler>())
         {
             //UI是水平方向全屏播放
-            _panelMoveDis = Screen.width * 1.0f / Screen.height * appHplit;
+            _panelMoveDis = Screen.width * 1.0f / Screen.height * refHeight;
         }
         // This compares the screen aspect with the reference aspect: 1 when they match, below 1 on
         // narrower screens.
-        unFitRate = (Screen.width * 1.0f / Screen.height) / (appWplit / appHplit);
+        unFitRate = (Screen.width * 1.0f / Screen.height) / (refWidth / refHeight);
    
         _pagesCount = m_listPages.Length;
         m_btnCompanyWeb.onClick.AddListener(_ClickToCompanyWeb);
@@ -60,16 +60,16 @@ public class J_ElseUIControl : MonoBehaviour
     }
     void _ClickToAboutPanelBackToMenu()
     {
-        StartCoroutine((_TransportToLeft(m_panelAbout)));
+        StartCoroutine(_TransportToLeft(m_panelAbout));
     }
     void _ClickToHelpPanelBackToMenu()
     {
-        StartCoroutine((_TransportToLeft(m_panelHelp)));
+        StartCoroutine(_TransportToLeft(m_panelHelp));
         ResetHelpPages();
     }
     void _ClickToSharePanelBackToMenu()
     {
-        StartCoroutine((_TransportToLeft(m_panelShare)));
+        StartCoroutine(_TransportToLeft(m_panelShare));
     }
     #endregion
     #region "Btn逻辑"
@@ -159,9 +159,9 @@ public class J_ElseUIControl : MonoBehaviour
     }
     IEnumerator _PageMoveToLeft()
     {
-        Vector3 nextPagePos = m_listPages[_curPageIndex].transform.localPosition;
-        nextPagePos.x = 0;
-        m_listPages[_curPageIndex].transform.localPosition = nextPagePos;
+        Vector3 curPagePos = m_listPages[_curPageIndex].transform.localPosition;
+        curPagePos.x = 0;
+        m_listPages[_curPageIndex].transform.localPosition = curPagePos;
         int nextPageIndex = _curPageIndex + 1;
         // Paging wraps, so the last page is followed by the first.
         if(nextPageIndex > (_pagesCount - 1))
@@ -174,8 +174,8 @@ public class J_ElseUIControl : MonoBehaviour
         while (movePagePos.x > 0)
         {
             float timeDelay = Time.deltaTime * 1000;
-            nextPagePos.x -= timeDelay;
-            m_listPages[_curPageIndex].transform.localPosition = nextPagePos;
+            curPagePos.x -= timeDelay;
+            m_listPages[_curPageIndex].transform.localPosition = curPagePos;
 
             movePagePos.x -= timeDelay;
             m_listPages[nextPageIndex].transform.localPosition = movePagePos;
@@ -194,9 +194,9 @@ public class J_ElseUIControl : MonoBehaviour
     }
     IEnumerator _PageMoveToRight()
     {
-        Vector3 nextPagePos = m_listPages[_curPageIndex].transform.localPosition;
-        nextPagePos.x = 0;
-        m_listPages[_curPageIndex].transform.localPosition = nextPagePos;
+        Vector3 curPagePos = m_listPages[_curPageIndex].transform.localPosition;
+        curPagePos.x = 0;
+        m_listPages[_curPageIndex].transform.localPosition = curPagePos;
         int nextPageIndex = _curPageIndex - 1;
         if (nextPageIndex < 0)
         {
@@ -208,8 +208,8 @@ public class J_ElseUIControl : MonoBehaviour
         while (movePagePos.x < 0)
         {
             float timeDelay = Time.deltaTime * 1000;
-            nextPagePos.x += timeDelay;
-            m_listPages[_curPageIndex].transform.localPosition = nextPagePos;
+            curPagePos.x += timeDelay;
+            m_listPages[_curPageIndex].transform.localPosition = curPagePos;
 
             movePagePos.x += timeDelay;
             m_listPages[nextPageIndex].transform.localPosition = movePagePos;

@@ -60,7 +60,7 @@ public class J_MainUIControl : MonoBehaviour
     /// </summary>
     private bool _hasChangePhoneMode;
     private bool _isFlashOn;
-    private float time;
+    private float lastCameraChangeTime;
 
     /// <summary>
     /// Last Awake wins; with two instances in a scene, Inst points to whichever woke last.
@@ -96,13 +96,13 @@ public class J_MainUIControl : MonoBehaviour
 
     public void OnTextMouseDown(GameObject go)
     {
-        JPhoneMode m_pm = m_phoneMode;
+        JPhoneMode mode = m_phoneMode;
         if (go.Equals(m_txtVideoMode.gameObject))
-            m_pm = JPhoneMode.VideoMode;
+            mode = JPhoneMode.VideoMode;
         else if (go.Equals(m_txtTakePhoto.gameObject))
-            m_pm = JPhoneMode.PhotoMode;
+            mode = JPhoneMode.PhotoMode;
 
-        if (m_pm == m_phoneMode)
+        if (mode == m_phoneMode)
             return;
 
         // Shares the swipe latch, so a tap during an unfinished gesture is ignored until the
@@ -183,15 +183,15 @@ public class J_MainUIControl : MonoBehaviour
         if (GameManager.m_isModelExist && J_FingureGestureControl.m_myMouseClickPos == J_FingureGestureControl.JMouseClickPos.Center)
             return;
 
-        J_FingureGestureControl.FingureState m_FingureState = J_FingureGestureControl.m_myFingureProp.m_FingureState;
+        J_FingureGestureControl.FingureState fingureState = J_FingureGestureControl.m_myFingureProp.m_FingureState;
         if (!_hasChangePhoneMode)
 		{
-            if (m_FingureState == J_FingureGestureControl.FingureState.SingleFastMove)
+            if (fingureState == J_FingureGestureControl.FingureState.SingleFastMove)
             {
                 _hasChangePhoneMode = true;
                 _SwitchPhoneMode();
             }
-            else if (m_FingureState == J_FingureGestureControl.FingureState.SingleLongSlide)
+            else if (fingureState == J_FingureGestureControl.FingureState.SingleLongSlide)
             {
                 _hasChangePhoneMode = true;
                 _SwitchPhoneMode();
@@ -200,7 +200,7 @@ public class J_MainUIControl : MonoBehaviour
 
         // Released finger re-arms the latch; this runs even when a switch just happened, so the
         // next gesture can switch again.
-        if (m_FingureState == J_FingureGestureControl.FingureState.none)
+        if (fingureState == J_FingureGestureControl.FingureState.none)
         {
             _hasChangePhoneMode = false;
         }
@@ -294,15 +294,15 @@ public class J_MainUIControl : MonoBehaviour
 	
 	IEnumerator _ModeChangeBtnRotate()
 	{	 
-		Vector3 rr = m_btnTakePhoto.transform.eulerAngles;
+		Vector3 angles = m_btnTakePhoto.transform.eulerAngles;
 		float rotA = 0f;
 		// Easing towards 400 rather than 360 keeps the step size up near the end, so 355 is
 		// reached in finite time; the button is left near, not at, one full turn.
 		while (rotA < 355f)
 		{
 			rotA = Mathf.Lerp(rotA, 400f, 2f * Time.deltaTime);
-			rr.y = rotA;
-			m_btnTakePhoto.transform.eulerAngles = rr;
+			angles.y = rotA;
+			m_btnTakePhoto.transform.eulerAngles = angles;
 
 			yield return new WaitForFixedUpdate();
 		}
@@ -391,9 +391,9 @@ public class J_MainUIControl : MonoBehaviour
 
     private void ShowOrVanishObjs(bool isShow)
     {
-        foreach (GameObject var in vanishObjs)
+        foreach (GameObject obj in vanishObjs)
         {
-            var.SetActive(isShow);
+            obj.SetActive(isShow);
         }
     }
 
@@ -420,19 +420,19 @@ public class J_MainUIControl : MonoBehaviour
             Application.LoadLevel(0);
         else if (m_CancelTarget == _CancelTarget.ThemeWeb)
         {
-            J_ModelControl m_mc = FindObjectOfType<J_ModelControl>();
-            if (m_mc)
+            J_ModelControl modelControl = FindObjectOfType<J_ModelControl>();
+            if (modelControl)
             {
                 // Destroy is deferred to end of frame, so childCount stays constant during this
                 // loop and every child is visited.
-                for (int i = 0; i < m_mc.transform.childCount; i++)
+                for (int i = 0; i < modelControl.transform.childCount; i++)
                 {
-                    GameObject g = m_mc.transform.GetChild(i).gameObject;
+                    GameObject g = modelControl.transform.GetChild(i).gameObject;
                     Destroy(g);
                 }
-                m_mc.transform.position = Vector3.zero;
-                m_mc.transform.eulerAngles = Vector3.zero;
-                m_mc.transform.localScale = Vector3.one;
+                modelControl.transform.position = Vector3.zero;
+                modelControl.transform.eulerAngles = Vector3.zero;
+                modelControl.transform.localScale = Vector3.one;
             }
 
             GameObject rootGo = GameObject.Find("Root");
@@ -464,9 +464,9 @@ public class J_MainUIControl : MonoBehaviour
         float crtTime = Time.time;
         // Ignores requests within 2 s of the previous switch; time starts at 0, so a switch in the
         // first 2 s of play is ignored too.
-        if (crtTime - time <= 2.0f)
+        if (crtTime - lastCameraChangeTime <= 2.0f)
             return;
-        time = crtTime;
+        lastCameraChangeTime = crtTime;
 
         GameManager.m_isFrontCamera = !GameManager.m_isFrontCamera;
         // Camera must be stopped and deinitialised before Init with the other direction, then
@@ -515,9 +515,9 @@ public class J_MainUIControl : MonoBehaviour
         if (null == m_ARTargetObject)
             return;
 
-        int num = m_ARTargetObject.transform.childCount;
+        int childCount = m_ARTargetObject.transform.childCount;
 
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < childCount; i++)
         {
             GameObject o = m_ARTargetObject.transform.GetChild(i).gameObject;
             MyHelper.setFlipZ(o);

@@ -29,17 +29,17 @@ public class J_MenuUIControl : MonoBehaviour
     void Start()
     {
         // left panel
-        float crtWidth = GetComponentInParent<CanvasScaler>().referenceResolution.x;
-        float crtHeight = GetComponentInParent<CanvasScaler>().referenceResolution.y;
+        float refWidth = GetComponentInParent<CanvasScaler>().referenceResolution.x;
+        float refHeight = GetComponentInParent<CanvasScaler>().referenceResolution.y;
         if (GetComponentInParent<CanvasScaler>())
         {
             // Canvas-space screen width: e.g. 1080x1920 with reference height 1280 gives
             // 0.5625*1280 = 720.
-            _panelMoveDis = (float)Screen.width / Screen.height * crtHeight;
+            _panelMoveDis = (float)Screen.width / Screen.height * refHeight;
         }
         // Screen aspect over reference aspect: 1.0 when they match, above 1 on wider screens, so
         // the panel keeps pace with the top UI.
-        unFitRate = (float)Screen.width / Screen.height / (crtWidth / crtHeight);
+        unFitRate = (float)Screen.width / Screen.height / (refWidth / refHeight);
 
         m_btnArScan.onClick.AddListener(_ClickToOpenOrCloseMenu);
         m_btnMenu.onClick.AddListener(_ClickToOpenOrCloseMenu);
@@ -64,7 +64,7 @@ public class J_MenuUIControl : MonoBehaviour
     public void _ClickToClearCache()
 	{
         ConfirmDlg.instance.Show("清空缓存将清除所有数据，是否继续？", true, true, null);
-        ConfirmDlg.instance.SetOnClickEvent(_clearr);
+        ConfirmDlg.instance.SetOnClickEvent(_OnClearCacheConfirm);
 	}
 
     void _ClickToOpenSharePanel()
@@ -72,7 +72,7 @@ public class J_MenuUIControl : MonoBehaviour
         StartCoroutine(_TransportToRight(m_panelShare));
     }
 
-    public void _clearr(ConfirmDlg.ButtonType type)
+    public void _OnClearCacheConfirm(ConfirmDlg.ButtonType type)
     {
         if (type == ConfirmDlg.ButtonType.btOK)
         {
@@ -195,9 +195,9 @@ public class J_MenuUIControl : MonoBehaviour
     private void _ShowingObjs(bool isShow)
     {
         m_btnTakePhoto.enabled = isShow;
-        foreach (GameObject var in m_vanishObjs)
+        foreach (GameObject obj in m_vanishObjs)
         {
-            var.SetActive(isShow);
+            obj.SetActive(isShow);
         }
     }
 }

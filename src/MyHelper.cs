@@ -360,10 +360,10 @@ public class MyHelper : MonoBehaviour
         {
             return;
         }
-        int num = parent.transform.childCount;
+        int childCount = parent.transform.childCount;
         // DestroyImmediate shrinks childCount at once. Walking from the end keeps the remaining
         // indices valid.
-        for (int i = num - 1; i >= 0; i--)
+        for (int i = childCount - 1; i >= 0; i--)
         {
             DestroyImmediate(parent.transform.GetChild(i).gameObject);//立刻销毁
         }
@@ -403,9 +403,9 @@ public class MyHelper : MonoBehaviour
             return;
         }
 
-        int num = parent.transform.childCount;
+        int childCount = parent.transform.childCount;
         // Only direct children are toggled. Deeper objects follow their parent's active state.
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < childCount; i++)
         {
             GameObject child = parent.transform.GetChild(i).gameObject;
             child.SetActive(show);

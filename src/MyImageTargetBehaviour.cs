@@ -82,8 +82,8 @@ public class MyImageTargetBehaviour : MonoBehaviour {
             result.Clear();
             var json = JsonMapper.ToObject(text);
             for (int i = 0; i < finders.Length; i++) {
-                int index = MyHelper.getJsonIntValue(json, finders[i]);
-                result.Add(finders[i], index == 1);
+                int value = MyHelper.getJsonIntValue(json, finders[i]);
+                result.Add(finders[i], value == 1);
             }
             return (J_ModelControl._ModelEffectID)option;
         }
@@ -151,7 +151,7 @@ public class MyImageTargetBehaviour : MonoBehaviour {
             //集合
             targetInfo.subTargets = new Dictionary<int, MyImageTargetBehaviour.SubTargetInfo>();
             targetInfo.Gestures = new Dictionary<int, MyImageTargetBehaviour.GestureInfo>();
-            JsonData data1 = data["SUBS"];
+            JsonData subs = data["SUBS"];
             JsonData gesture = data["Gestures"];
             for (int i = 0; i < gesture.Count; i++) {
                 int Finger = MyHelper.getJsonIntValue(gesture[i], "FValue");
@@ -162,36 +162,36 @@ public class MyImageTargetBehaviour : MonoBehaviour {
             }
             assetsToTargetId.Clear();
             assetsVersion.Clear();
-            for (int i = 0; i < data1.Count; i++)
+            for (int i = 0; i < subs.Count; i++)
             {
                 SubTargetInfo subInfo = new SubTargetInfo();
-                subInfo.subId = MyHelper.getJsonIntValue(data1[i], "SUBID");
-                subInfo.targetId = MyHelper.getJsonIntValue(data1[i], "TARGETID");
-                subInfo.type = MyHelper.getJsonIntValue(data1[i], "TYPE");
-                subInfo.value = MyHelper.getJsonStringValue(data1[i], "VALUE");
+                subInfo.subId = MyHelper.getJsonIntValue(subs[i], "SUBID");
+                subInfo.targetId = MyHelper.getJsonIntValue(subs[i], "TARGETID");
+                subInfo.type = MyHelper.getJsonIntValue(subs[i], "TYPE");
+                subInfo.value = MyHelper.getJsonStringValue(subs[i], "VALUE");
                 //ext
-                subInfo.ext = MyHelper.getJsonStringValue(data1[i], "EXT");
+                subInfo.ext = MyHelper.getJsonStringValue(subs[i], "EXT");
                 if (!isPlainFileName(subInfo.subId + "." + subInfo.ext))
                 {
                     MyHelper.showLogMsg("invalid ext:" + subInfo.ext);
                     continue;
                 }
-                subInfo.scaleX = MyHelper.getJsonFloatValue(data1[i], "SCALEX");
-                subInfo.scaleY = MyHelper.getJsonFloatValue(data1[i], "SCALEY");
-                subInfo.scaleZ = MyHelper.getJsonFloatValue(data1[i], "SCALEZ");
-                subInfo.rotationX = MyHelper.getJsonFloatValue(data1[i], "ROTATIONX");
-                subInfo.rotationY = MyHelper.getJsonFloatValue(data1[i], "ROTATIONY");
-                subInfo.rotationZ = MyHelper.getJsonFloatValue(data1[i], "ROTATIONZ");
-                subInfo.posX = MyHelper.getJsonFloatValue(data1[i], "POSX");
-                subInfo.posY = MyHelper.getJsonFloatValue(data1[i], "POSY");
-                subInfo.posZ = MyHelper.getJsonFloatValue(data1[i], "POSZ");
-                subInfo.actions = MyHelper.getJsonStringValue(data1[i], "ACTIONS");
-                subInfo.resVersion = MyHelper.getJsonIntValue(data1[i], "VERSION");
-                subInfo.luaVersion = MyHelper.getJsonIntValue(data1[i], "LUA_VERSION");
+                subInfo.scaleX = MyHelper.getJsonFloatValue(subs[i], "SCALEX");
+                subInfo.scaleY = MyHelper.getJsonFloatValue(subs[i], "SCALEY");
+                subInfo.scaleZ = MyHelper.getJsonFloatValue(subs[i], "SCALEZ");
+                subInfo.rotationX = MyHelper.getJsonFloatValue(subs[i], "ROTATIONX");
+                subInfo.rotationY = MyHelper.getJsonFloatValue(subs[i], "ROTATIONY");
+                subInfo.rotationZ = MyHelper.getJsonFloatValue(subs[i], "ROTATIONZ");
+                subInfo.posX = MyHelper.getJsonFloatValue(subs[i], "POSX");
+                subInfo.posY = MyHelper.getJsonFloatValue(subs[i], "POSY");
+                subInfo.posZ = MyHelper.getJsonFloatValue(subs[i], "POSZ");
+                subInfo.actions = MyHelper.getJsonStringValue(subs[i], "ACTIONS");
+                subInfo.resVersion = MyHelper.getJsonIntValue(subs[i], "VERSION");
+                subInfo.luaVersion = MyHelper.getJsonIntValue(subs[i], "LUA_VERSION");
                 //flag
-                subInfo.flag = MyHelper.getJsonIntValue(data1[i], "FLAG");
-                subInfo.flag1 = MyHelper.getJsonIntValue(data1[i], "FLAG1");
-                subInfo.flag2 = MyHelper.getJsonIntValue(data1[i], "FLAG2");
+                subInfo.flag = MyHelper.getJsonIntValue(subs[i], "FLAG");
+                subInfo.flag1 = MyHelper.getJsonIntValue(subs[i], "FLAG1");
+                subInfo.flag2 = MyHelper.getJsonIntValue(subs[i], "FLAG2");
 
                 targetInfo.subTargets.Add(subInfo.subId, subInfo);
 

@@ -79,7 +79,7 @@ public class WebViewLogic : MonoBehaviour
         }
         else if (path.Equals("clean"))
         {
-             m_MenuCtrl._clearr(ConfirmDlg.ButtonType.btOK);//清除缓存
+             m_MenuCtrl._OnClearCacheConfirm(ConfirmDlg.ButtonType.btOK);//清除缓存
         }
     }
     //显示

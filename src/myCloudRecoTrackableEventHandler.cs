@@ -37,9 +37,9 @@ public class myCloudRecoTrackableEventHandler : MonoBehaviour, ITrackableEventHa
         {
             mTrackableBehaviour.RegisterTrackableEventHandler(this);
         }
-        // recodeCamera must run in Start before any state change, because resetCamera writes back
+        // recordCamera must run in Start before any state change, because resetCamera writes back
         // the stored camera-parent position.
-        recodeCamera();
+        recordCamera();
         InitCam();
     }
 
@@ -90,7 +90,7 @@ public class myCloudRecoTrackableEventHandler : MonoBehaviour, ITrackableEventHa
     }
 
 
-    void recodeCamera(){
+    void recordCamera(){
         // The stored camera-parent position is a fixed (0, 1000, 0), not the position read at
         // startup; only the rotation and the camera's local pose are captured.
         m_ArCamPos = new Vector3(0,1000,0);
@@ -242,7 +242,7 @@ public class myCloudRecoTrackableEventHandler : MonoBehaviour, ITrackableEventHa
         Renderer[] rendererComponents = GetComponentsInChildren<Renderer>(true);
         Collider[] colliderComponents = GetComponentsInChildren<Collider>(true);
         AudioSource[] audioSourceComponents = GetComponentsInChildren<AudioSource>(true);
-        VideoPlaybackBehaviour[] components1 = GetComponentsInChildren<VideoPlaybackBehaviour>(true);
+        VideoPlaybackBehaviour[] videoComponents = GetComponentsInChildren<VideoPlaybackBehaviour>(true);
 
         // Disable rendering:
         foreach (Renderer component in rendererComponents)
@@ -264,7 +264,7 @@ public class myCloudRecoTrackableEventHandler : MonoBehaviour, ITrackableEventHa
             }
         }
 
-        foreach(VideoPlaybackBehaviour component in components1)
+        foreach(VideoPlaybackBehaviour component in videoComponents)
         {
             // Only paused, playing and fullscreen videos get Stop; other states are left as they
             // are.
@@ -311,13 +311,13 @@ public class myCloudRecoTrackableEventHandler : MonoBehaviour, ITrackableEventHa
         MyHelper.showLogMsg("=================OnTrackingLostWithClear3========================");
         MyHelper.removeAllChildren(Content);
         MyHelper.showLogMsg("=================OnTrackingLostWithClear4========================");
-        AudioSource[] components1 = m_FollowObject.GetComponents<AudioSource>();
+        AudioSource[] audioSources = m_FollowObject.GetComponents<AudioSource>();
         // The loop counts down because each AudioSource is destroyed immediately inside it.
-        for (int i=components1.Length-1; i>=0; i--){
-            if (components1[i].isPlaying) {
-                components1[i].Stop();
+        for (int i=audioSources.Length-1; i>=0; i--){
+            if (audioSources[i].isPlaying) {
+                audioSources[i].Stop();
             }
-            DestroyImmediate(components1[i]);
+            DestroyImmediate(audioSources[i]);
         }
         MyHelper.showLogMsg("=================OnTrackingLostWithClear5========================");
         resetContent();
