@@ -11,7 +11,7 @@ public class JobTests : AppTest
 {
     static Transform Content { get { return Go("Content").transform; } }
 
-    // 1. Log in
+    // Log in
     [Fact]
     public void LoginStoresTheUserAndOpensTheSelection()
     {
@@ -38,7 +38,7 @@ public class JobTests : AppTest
         Assert.Equal("LoadingScene", Application.loadedLevelName);
     }
 
-    // 2. Choose a way in
+    // Choose a way in
     [Fact]
     public void SelectionButtonsOpenTheirScenes()
     {
@@ -62,7 +62,7 @@ public class JobTests : AppTest
         Assert.True(MyHelper.showLog);
     }
 
-    // 3. Recognise a picture and show its content
+    // Recognise a picture and show its content
     [Fact]
     public void RecognisedPictureDownloadsAndShowsItsContent()
     {
@@ -98,7 +98,7 @@ public class JobTests : AppTest
         Assert.False(GameManager.m_isModelExist);
     }
 
-    // 4. Play a content's action list
+    // Play a content's action list
     [Fact]
     public void ActionListPlaysGroupsInOrderAndStops()
     {
@@ -112,7 +112,7 @@ public class JobTests : AppTest
         Assert.Empty(car.GetComponents<iTween>());
     }
 
-    // 5. Run content scripts
+    // Run content scripts
     [Fact]
     public void ContentScriptHooksReachLuaAndBeforeHooksVeto()
     {
@@ -134,7 +134,7 @@ public class JobTests : AppTest
         Assert.Null(Lua("Car"));
     }
 
-    // 6. Read gestures
+    // Read gestures
     [Fact]
     public void GesturesAreReadFromTouches()
     {
@@ -158,7 +158,7 @@ public class JobTests : AppTest
         Assert.Equal(new Vector2(20, 10), (Vector2)J_FingureGestureControl._GetDoubleMoveDelay());
     }
 
-    // 7. Handle the model
+    // Handle the model
     [Fact]
     public void PinchScalesTwoFingersTurnAndTapPausesVideo()
     {
@@ -194,7 +194,7 @@ public class JobTests : AppTest
         Assert.NotEqual(Quaternion.Euler(90, 0, 0), Go("ARCamera").transform.localRotation);
     }
 
-    // 8. Take a photo
+    // Take a photo
     [Fact]
     public void PhotoIsTakenWithSoundAndTip()
     {
@@ -217,7 +217,7 @@ public class JobTests : AppTest
         Assert.False(Directory.Exists(Path.Combine(Data, "persistent/DCIM/Camera")));
     }
 
-    // 9. Record, upload and share a video
+    // Record, upload and share a video
     [Fact]
     public void RecordedVideoIsUploadedAndItsLinkShared()
     {
@@ -258,7 +258,7 @@ public class JobTests : AppTest
         Assert.Equal("上传失败，请检查网络", Get<Text>("ConfirmText").text);
     }
 
-    // 10. Camera controls
+    // Camera controls
     [Fact]
     public void FlashAndCameraSwitchDriveTheCamera()
     {
@@ -289,7 +289,7 @@ public class JobTests : AppTest
         Assert.Null(MyImageTargetBehaviour.targetInfo);
     }
 
-    // 11. Menu
+    // Menu
     [Fact]
     public void MenuOpensAndItsPanelsSlideIn()
     {
@@ -319,7 +319,7 @@ public class JobTests : AppTest
         Assert.NotSame(before, LuaManager.instance);
     }
 
-    // 12. Other panels
+    // Other panels
     [Fact]
     public void CompanySiteOpensAndHelpPagesWrap()
     {
@@ -334,7 +334,7 @@ public class JobTests : AppTest
         Assert.Equal(0f, Go("HelpPage1").transform.localPosition.x);
     }
 
-    // 13. Choose a theme on the web page
+    // Choose a theme on the web page
     [Fact]
     public void ThemePageShowsTheChosenResource()
     {
@@ -355,7 +355,7 @@ public class JobTests : AppTest
         Assert.Equal("MainScene", Application.loadedLevelName);
     }
 
-    // 14. Small screen parts
+    // Small screen parts
     [Fact]
     public void SmallPartsFollowThePhone()
     {
@@ -376,7 +376,7 @@ public class JobTests : AppTest
         Assert.Equal(CameraDevice.FocusMode.FOCUS_MODE_CONTINUOUSAUTO, CameraDevice.Instance.Focus);
     }
 
-    // 15. Helpers
+    // Helpers
     [Fact]
     public void HelpersPackFilesAndWriteTheLog()
     {
