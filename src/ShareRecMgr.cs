@@ -108,16 +108,15 @@ public class ShareRecMgr : MonoBehaviour
                 {
                     os = 1;
                 }
-                // Subscribed before the upload so a disconnect cancels it. The handler
-                // unsubscribes itself on disconnect, and onUploadEnd does so on completion.
-                HttpHelper.getInstance().OnNetWorkStateChangeEvent += OnNetWorkStateChange;
                 if (Application.internetReachability == NetworkReachability.NotReachable)
                 {
                     //分享失败
-                    HttpHelper.getInstance().OnNetWorkStateChangeEvent -= OnNetWorkStateChange;
                     ConfirmDlg.instance.Show("上传失败，请检查网络", false);
                     return;
                 }
+                // Subscribed before the upload so a disconnect cancels it. The handler
+                // unsubscribes itself on disconnect, and onUploadEnd does so on completion.
+                HttpHelper.getInstance().OnNetWorkStateChangeEvent += OnNetWorkStateChange;
                 uploadHelper.instance.UploadFilesToRemoteUrl(ConfigManager.config.server_url + "/upload.php", cachePath, remotefileName, upLoadProgress, onUploadEnd);
                 // The progress bar starts at 0, and upLoadProgress advances it.
                 J_DownLoadingUICtrl.Inst.SetDownloadingProgress(0f, true);
