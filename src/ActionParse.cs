@@ -29,8 +29,8 @@ public class ActionParse : MonoBehaviour
         // other text goes to the parser, and a parse failure lands in the catch.
         if (json == string.Empty)
             return;
-        // The list is cleared before parsing, so a failure part way through leaves in the list the
-        // groups and items read before it.
+        // The list is cleared before parsing, and again on a failure, so a broken text leaves no
+        // groups or items to run.
         refActons.Clear();
         try
         {
@@ -72,6 +72,7 @@ public class ActionParse : MonoBehaviour
         catch
         {
             // Errors are not rethrown; the raw text is printed with the object's name.
+            refActons.Clear();
             print(gameObject.name + "action_text = " + json);
         }
     }

@@ -280,8 +280,8 @@ public class MyHelper : MonoBehaviour
     public static void DecompressFileLZMA(string inFile, string outFile, bool delSource = false)
     {
         SevenZip.Compression.LZMA.Decoder decoder = new SevenZip.Compression.LZMA.Decoder();
-        FileStream input = new FileStream(inFile, FileMode.Open);
-        FileStream output = new FileStream(outFile, FileMode.Create);
+        using FileStream input = new FileStream(inFile, FileMode.Open);
+        using FileStream output = new FileStream(outFile, FileMode.Create);
         byte[] properties = new byte[5];
         input.Read(properties, 0, 5);
 
