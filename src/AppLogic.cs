@@ -186,14 +186,14 @@ public class AppLogic : MonoBehaviour
 
                 if (failList.Contains(info.subId.ToString())) continue;
 
-                string go_path = GlobalVariables.getAppResourcePath(info.LID);
+                string resourcePath = GlobalVariables.getAppResourcePath(info.LID);
                 GlobalDefine.subTargetType type = (GlobalDefine.subTargetType)info.type;
                 if (type == GlobalDefine.subTargetType.sttModel)
                 {
                     string ext = info.ext;
                     if (info.ext.Equals("lzma"))
                         ext = "assetbundle";//解压后的扩展名
-                    string path = go_path + "/" + info.subId + "." + ext;
+                    string path = resourcePath + "/" + info.subId + "." + ext;
                     MyHelper.showLogMsg("sttModel--" + path);
                     GameObject go = TargetManager.create3DObject(gameObject, path);
                     setPositon(go, info);
@@ -209,14 +209,14 @@ public class AppLogic : MonoBehaviour
                     string ext = info.ext;
                     if (info.ext.Equals("lzma"))
                         ext = "assetbundle";//解压后的扩展名
-                    string path = go_path + "/" + info.subId + "." + ext;
-                    bool bloop = info.flag1 == 1;
-                    bool bbackgroundPlay = info.flag2 == 1;
+                    string path = resourcePath + "/" + info.subId + "." + ext;
+                    bool autoPlay = info.flag1 == 1;
+                    bool loop = info.flag2 == 1;
                     GameObject audioGo = TargetManager.createObjectByResource(gameObject, "Prefabs/Audio");
                     if (ext.Equals("assetbundle"))
-                        TargetManager.createAudioWithAssetBundle(info.subId, audioGo, path, bloop, bbackgroundPlay);
+                        TargetManager.createAudioWithAssetBundle(info.subId, audioGo, path, autoPlay, loop);
                     else if (ext.Equals("mp3"))
-                        StartCoroutine(TargetManager.createAudioWithMP3(info.subId, audioGo, path, bloop, bbackgroundPlay));
+                        StartCoroutine(TargetManager.createAudioWithMP3(info.subId, audioGo, path, autoPlay, loop));
                 }
             }
         }

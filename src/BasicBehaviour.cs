@@ -292,15 +292,15 @@ using System.Collections.Generic;
         }
         protected virtual void doTrackableStateChanged(string str)
         {
-            // Expects "tracked:new" as two integers. Any other part count is ignored, and a
+            // Expects "previous:new" as two integers. Any other part count is ignored, and a
             // non-numeric part makes int.Parse throw.
             string[] values = str.Split(':');
             if (values.Length != 2)
                 return;
 
-            int tState = int.Parse(values[0]);
-            int nState = int.Parse(values[1]);
-            doLuaFunctionEx("OnTrackableStateChanged",gameObject, tState, nState);
+            int previousState = int.Parse(values[0]);
+            int newState = int.Parse(values[1]);
+            doLuaFunctionEx("OnTrackableStateChanged",gameObject, previousState, newState);
         }
         protected virtual void OnShowRender()
         {

@@ -87,8 +87,8 @@ public class J_ElseUIControl : MonoBehaviour
         {
             // The step is 1000 units per second, so slide length depends on the distance and not
             // on a fixed duration.
-            float timeDelay = Time.deltaTime * 1000;
-            topUIPos.x -= timeDelay;
+            float step = Time.deltaTime * 1000;
+            topUIPos.x -= step;
             // Overshooting past zero ends the loop early; the final positions below are always set
             // exactly.
             if(topUIPos.x < 0)
@@ -96,7 +96,7 @@ public class J_ElseUIControl : MonoBehaviour
                 break;
             }
             m_panelMainUITop.transform.localPosition = topUIPos;
-            leftObjPanelPos.x -= (timeDelay * unFitRate);
+            leftObjPanelPos.x -= (step * unFitRate);
             leftObjPanel.transform.localPosition = leftObjPanelPos;
             yield return new WaitForFixedUpdate();
         }
@@ -173,11 +173,11 @@ public class J_ElseUIControl : MonoBehaviour
         m_listPages[nextPageIndex].transform.localPosition = movePagePos;
         while (movePagePos.x > 0)
         {
-            float timeDelay = Time.deltaTime * 1000;
-            curPagePos.x -= timeDelay;
+            float step = Time.deltaTime * 1000;
+            curPagePos.x -= step;
             m_listPages[_curPageIndex].transform.localPosition = curPagePos;
 
-            movePagePos.x -= timeDelay;
+            movePagePos.x -= step;
             m_listPages[nextPageIndex].transform.localPosition = movePagePos;
             yield return new WaitForFixedUpdate();
         }
@@ -207,11 +207,11 @@ public class J_ElseUIControl : MonoBehaviour
         m_listPages[nextPageIndex].transform.localPosition = movePagePos;
         while (movePagePos.x < 0)
         {
-            float timeDelay = Time.deltaTime * 1000;
-            curPagePos.x += timeDelay;
+            float step = Time.deltaTime * 1000;
+            curPagePos.x += step;
             m_listPages[_curPageIndex].transform.localPosition = curPagePos;
 
-            movePagePos.x += timeDelay;
+            movePagePos.x += step;
             m_listPages[nextPageIndex].transform.localPosition = movePagePos;
             yield return new WaitForFixedUpdate();
         }

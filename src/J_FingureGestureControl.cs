@@ -174,7 +174,7 @@ public class J_FingureGestureControl : MonoBehaviour
         {
             _hasClickDown = true;
             _lastMousePos = Input.mousePosition;
-            _delayLastPos = Input.mousePosition;
+            _lastFramePos = Input.mousePosition;
             _firstTapTime = Time.time;
 
             if (_isGoingQuickTap)
@@ -198,7 +198,7 @@ public class J_FingureGestureControl : MonoBehaviour
                 _fingureDownTime += Time.deltaTime;
                 // m_SingleMoveDir is the movement since the last frame. _myMouseMovedPos is the
                 // total since the press.
-                m_myFingureProp.m_SingleMoveDir = Input.mousePosition - _delayLastPos;
+                m_myFingureProp.m_SingleMoveDir = Input.mousePosition - _lastFramePos;
 
                 if (_myMouseMovedPos.magnitude > _SimpleTapMaxDis)
                 {
@@ -210,7 +210,7 @@ public class J_FingureGestureControl : MonoBehaviour
                 {
                     m_myFingureProp.m_FingureState = FingureState.SingleFastMove;
                 }
-                _delayLastPos = Input.mousePosition;
+                _lastFramePos = Input.mousePosition;
             }
         }
 
@@ -251,21 +251,21 @@ public class J_FingureGestureControl : MonoBehaviour
         // A new two-finger gesture starts from where its fingers land.
         if (Input.GetTouch(0).phase == TouchPhase.Began || Input.GetTouch(1).phase == TouchPhase.Began)
         {
-            m_oPos1 = Input.GetTouch(0).position;
-            m_oPos2 = Input.GetTouch(1).position;
+            m_oldPos1 = Input.GetTouch(0).position;
+            m_oldPos2 = Input.GetTouch(1).position;
         }
         if (Input.GetTouch(0).phase == TouchPhase.Moved || Input.GetTouch(1).phase == TouchPhase.Moved)
         {
-            Vector2 tempPos_1 = Input.GetTouch(0).position;
-            Vector2 tempPos_2 = Input.GetTouch(1).position;
+            Vector2 newPos1 = Input.GetTouch(0).position;
+            Vector2 newPos2 = Input.GetTouch(1).position;
 
             //平面上的移动
-            m_from = m_oPos2 - m_oPos1;
-            m_to = tempPos_2 - tempPos_1;
+            m_from = m_oldPos2 - m_oldPos1;
+            m_to = newPos2 - newPos1;
             _IsEnLarge(m_from, m_to);
 
-            m_oPos1 = tempPos_1;
-            m_oPos2 = tempPos_2;
+            m_oldPos1 = newPos1;
+            m_oldPos2 = newPos2;
         }
     }
 
@@ -278,21 +278,21 @@ public class J_FingureGestureControl : MonoBehaviour
     {
         //从(3,4)旋转到(4,3)
 
-        //a有一个大于6的基本值
-        float a = Mathf.Sqrt(from.x * from.x + from.y * from.y);
-        float b = Mathf.Sqrt(to.x * to.x + to.y * to.y);
+        //fromLength有一个大于6的基本值
+        float fromLength = Mathf.Sqrt(from.x * from.x + from.y * from.y);
+        float toLength = Mathf.Sqrt(to.x * to.x + to.y * to.y);
 
-        float tempDelay = b - a;
+        float lengthChange = toLength - fromLength;
         //from和to的模长的差值至少是6个像素 
-        if (tempDelay >= _DoubleScaleMinDis)
+        if (lengthChange >= _DoubleScaleMinDis)
         {
-            m_myFingureProp.m_DoubleScaleDelay = tempDelay - _DoubleScaleMinDis;
+            m_myFingureProp.m_DoubleScaleDelay = lengthChange - _DoubleScaleMinDis;
         }
         else
         {
-            if (tempDelay <= -_DoubleScaleMinDis)
+            if (lengthChange <= -_DoubleScaleMinDis)
             {
-                m_myFingureProp.m_DoubleScaleDelay = tempDelay + _DoubleScaleMinDis;
+                m_myFingureProp.m_DoubleScaleDelay = lengthChange + _DoubleScaleMinDis;
             }
             else
             {
@@ -344,10 +344,10 @@ public class J_FingureGestureControl : MonoBehaviour
         // Converts the rect from the reference resolution to pixels by height. For example, a
         // 200x100 rect with a reference height of 1334 on a 2668 px screen becomes 400x200. The
         // test treats transform.position as screen pixels.
-        var bgAreaHalf = new Vector2(bgImage.rectTransform.rect.width, bgImage.rectTransform.rect.height) * Screen.height / referenceHeight;
-        if (Mathf.Abs(mousePos.x - bgImage.transform.position.x) < bgAreaHalf.x / 2)
+        var areaSize = new Vector2(bgImage.rectTransform.rect.width, bgImage.rectTransform.rect.height) * Screen.height / referenceHeight;
+        if (Mathf.Abs(mousePos.x - bgImage.transform.position.x) < areaSize.x / 2)
         {
-            if (Mathf.Abs(mousePos.y - bgImage.transform.position.y) < bgAreaHalf.y / 2)
+            if (Mathf.Abs(mousePos.y - bgImage.transform.position.y) < areaSize.y / 2)
             {
                 return true;
             }
@@ -357,12 +357,12 @@ public class J_FingureGestureControl : MonoBehaviour
     }
     #endregion
 
-    #region just for test
+    #region 触控位置
     Vector3 _lastMousePos = Vector3.zero;
-    Vector3 _delayLastPos = Vector3.zero;
+    Vector3 _lastFramePos = Vector3.zero;
 
-    Vector2 m_oPos1 = Vector2.one;
-    Vector2 m_oPos2 = Vector2.zero;
+    Vector2 m_oldPos1 = Vector2.one;
+    Vector2 m_oldPos2 = Vector2.zero;
 
 
     #endregion

@@ -234,10 +234,10 @@ public class J_MainUIControl : MonoBehaviour
 	{
 		int iMinFontSize = 13;
 		int iMaxFontSize = 18;
-        float from1 = 0f;
-        float to1 = -50f;
-        float from2 = 50f;
-        float to2 = 0f;
+        float photoX = 0f;
+        float photoTargetX = -50f;
+        float videoX = 50f;
+        float videoTargetX = 0f;
         Vector3 posTxtPhoto = m_txtTakePhoto.transform.localPosition;
         Vector3 posTxtVideo = m_txtVideoMode.transform.localPosition;
 		switch (m_phoneMode)
@@ -245,23 +245,23 @@ public class J_MainUIControl : MonoBehaviour
             case JPhoneMode.VideoMode:
                 {
                     m_txtTakePhoto.fontSize = iMinFontSize; m_txtVideoMode.fontSize = iMaxFontSize;
-                    from1 = m_txtTakePhoto.transform.localPosition.x;
-                    to1 = -50f;
+                    photoX = m_txtTakePhoto.transform.localPosition.x;
+                    photoTargetX = -50f;
                     m_txtTakePhoto.color = Color.white;
-                    from2 = m_txtVideoMode.transform.localPosition.x;
-                    to2 = 0f;
+                    videoX = m_txtVideoMode.transform.localPosition.x;
+                    videoTargetX = 0f;
                     m_txtVideoMode.color = Color.yellow;
                     // Lerp only approaches -50 asymptotically, so the loop ends near -49 instead
                     // of exactly at the target; the labels stay at about 1 unit off.
-                    while (from1 > -49f)
+                    while (photoX > -49f)
                     {
                         // Frame-rate scaled easing: at 60 fps each step closes about 4% of the
                         // remaining gap.
-                        float timeDelay = 2.5f * Time.deltaTime;
-                        from1 = Mathf.Lerp(from1, to1, timeDelay);
-                        posTxtPhoto.x = from1;
-                        from2 = Mathf.Lerp(from2, to2, timeDelay);
-                        posTxtVideo.x = from2;
+                        float step = 2.5f * Time.deltaTime;
+                        photoX = Mathf.Lerp(photoX, photoTargetX, step);
+                        posTxtPhoto.x = photoX;
+                        videoX = Mathf.Lerp(videoX, videoTargetX, step);
+                        posTxtVideo.x = videoX;
                         m_txtTakePhoto.transform.localPosition = posTxtPhoto;
                         m_txtVideoMode.transform.localPosition = posTxtVideo;
                         yield return new WaitForFixedUpdate();
@@ -270,20 +270,20 @@ public class J_MainUIControl : MonoBehaviour
             case JPhoneMode.PhotoMode:
                 {
                     m_txtTakePhoto.fontSize = iMaxFontSize; m_txtVideoMode.fontSize = iMinFontSize;
-                    from1 = m_txtTakePhoto.transform.localPosition.x;
-                    to1 = 0f;
+                    photoX = m_txtTakePhoto.transform.localPosition.x;
+                    photoTargetX = 0f;
                     m_txtTakePhoto.color = Color.yellow;
-                    from2 = m_txtVideoMode.transform.localPosition.x;
-                    to2 = 50f;
+                    videoX = m_txtVideoMode.transform.localPosition.x;
+                    videoTargetX = 50f;
                     m_txtVideoMode.color = Color.white;
                     // Mirror of the video case: stops once the photo label is within 1 unit of 0.
-                    while (from1 < -1f)
+                    while (photoX < -1f)
                     {
-                        float timeDelay = 2.5f * Time.deltaTime;
-                        from1 = Mathf.Lerp(from1, to1, timeDelay);
-                        posTxtPhoto.x = from1;
-                        from2 = Mathf.Lerp(from2, to2, timeDelay);
-                        posTxtVideo.x = from2;
+                        float step = 2.5f * Time.deltaTime;
+                        photoX = Mathf.Lerp(photoX, photoTargetX, step);
+                        posTxtPhoto.x = photoX;
+                        videoX = Mathf.Lerp(videoX, videoTargetX, step);
+                        posTxtVideo.x = videoX;
                         m_txtTakePhoto.transform.localPosition = posTxtPhoto;
                         m_txtVideoMode.transform.localPosition = posTxtVideo;
                         yield return new WaitForFixedUpdate();
@@ -399,11 +399,11 @@ public class J_MainUIControl : MonoBehaviour
 
     IEnumerator _HideUIAndShow()
     {
-        Canvas thisCanva = GetComponent<Canvas>();
-        thisCanva.enabled = false;
+        Canvas canvas = GetComponent<Canvas>();
+        canvas.enabled = false;
         // Re-enabled only after end of frame, after the frame's rendering is done.
         yield return new WaitForEndOfFrame();
-        thisCanva.enabled = true;
+        canvas.enabled = true;
     }
 
     void _ClickToCancel()
@@ -441,11 +441,11 @@ public class J_MainUIControl : MonoBehaviour
                 rootGo.SetActive(false);
             }
 
-            WebViewLogic wlogic = FindObjectOfType<WebViewLogic>();
-            if (wlogic)
+            WebViewLogic webViewLogic = FindObjectOfType<WebViewLogic>();
+            if (webViewLogic)
             {
                 MyHelper.showLogMsg("Show Theme selection web");
-                wlogic.show();
+                webViewLogic.show();
             }
         }
     }

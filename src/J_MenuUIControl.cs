@@ -106,10 +106,10 @@ public class J_MenuUIControl : MonoBehaviour
         while (leftObjPanelPos.x < 0f)
         {
             // Moves about 1000 canvas units per second regardless of frame rate.
-            float timeDelay = Time.deltaTime * 1000;
-            topUIPos.x += timeDelay;
+            float step = Time.deltaTime * 1000;
+            topUIPos.x += step;
             m_mainTopUI.transform.localPosition = topUIPos;
-            leftObjPanelPos.x += timeDelay * unFitRate;
+            leftObjPanelPos.x += step * unFitRate;
             // Breaks before overshooting; the panel is then snapped to exactly 0 below.
             if (leftObjPanelPos.x > 0f)
             {
@@ -127,9 +127,9 @@ public class J_MenuUIControl : MonoBehaviour
     {
         // Ignores taps while an open or close animation is running; the coroutine clears this flag
         // at its end.
-        if (!_isVisingMenuPanel)
+        if (!_isMovingMenuPanel)
         {
-            _isVisingMenuPanel = true;
+            _isMovingMenuPanel = true;
             if (m_panelMenu.activeSelf)
             {
                 GameManager.m_isMenuPanelOn = false;
@@ -143,7 +143,7 @@ public class J_MenuUIControl : MonoBehaviour
         }
     }
 
-    private bool _isVisingMenuPanel;
+    private bool _isMovingMenuPanel;
     IEnumerator _MenuPanelVisionUp()
     {
         _ShowingObjs(false);
@@ -164,7 +164,7 @@ public class J_MenuUIControl : MonoBehaviour
         }
         m_maskPanelMenu.transform.localScale = Vector3.one;
         m_panelMenu.transform.localScale = Vector3.one;
-        _isVisingMenuPanel = false;
+        _isMovingMenuPanel = false;
     }
 
     IEnumerator _MenuPanelVisionDown()
@@ -189,7 +189,7 @@ public class J_MenuUIControl : MonoBehaviour
         m_maskPanelMenu.transform.localScale = new Vector3(1, 0, 1);
         m_panelMenu.transform.localScale = Vector3.one;
         m_panelMenu.SetActive(false);
-        _isVisingMenuPanel = false;
+        _isMovingMenuPanel = false;
     }
 
     private void _ShowingObjs(bool isShow)

@@ -144,10 +144,10 @@ public class J_ModelControl : BasicBehaviour
         Vector3 tScreenPos = Camera.main.WorldToScreenPoint(mTargetPos);
         // These are the screen-space directions of world up and of the horizontal side axis at the
         // model, normalised so that finger deltas can be projected onto them.
-        Vector3 posMove1 = Camera.main.WorldToScreenPoint(transform.position + Vector3.up) - tScreenPos;
-        posMove1 = posMove1.normalized;
-        Vector3 posMove2 = Camera.main.WorldToScreenPoint(mTargetPos + Vector3.Cross(mTargetPos - camTrans.position, Vector3.up)) - tScreenPos;
-        posMove2 = posMove2.normalized;
+        Vector3 screenUpDir = Camera.main.WorldToScreenPoint(transform.position + Vector3.up) - tScreenPos;
+        screenUpDir = screenUpDir.normalized;
+        Vector3 screenSideDir = Camera.main.WorldToScreenPoint(mTargetPos + Vector3.Cross(mTargetPos - camTrans.position, Vector3.up)) - tScreenPos;
+        screenSideDir = screenSideDir.normalized;
 
         var fingureProp = J_FingureGestureControl.m_myFingureProp;
         if (fingureProp.m_FingureState == J_FingureGestureControl.FingureState.IsDoubleMotion)
@@ -182,11 +182,11 @@ public class J_ModelControl : BasicBehaviour
                 {
                     // With the gyro on, the model turns only about its own up axis, and only when
                     // the sideways part of the drag is more than twice the vertical part.
-                    float transAngle_1 = Vector3.Dot(posMove2, fingureProp.m_DoubleMoveDir) / 2;
-                    float transAngle_2 = Vector3.Dot(posMove1, fingureProp.m_DoubleMoveDir) / 2;
-                    if (Mathf.Abs(transAngle_1) > Mathf.Abs(2 * transAngle_2))
+                    float horizontalAngle = Vector3.Dot(screenSideDir, fingureProp.m_DoubleMoveDir) / 2;
+                    float verticalAngle = Vector3.Dot(screenUpDir, fingureProp.m_DoubleMoveDir) / 2;
+                    if (Mathf.Abs(horizontalAngle) > Mathf.Abs(2 * verticalAngle))
                     {
-                        transform.Rotate(Vector3.up, transAngle_1 * Time.deltaTime * m_RotationSpeed, Space.Self);
+                        transform.Rotate(Vector3.up, horizontalAngle * Time.deltaTime * m_RotationSpeed, Space.Self);
                     }
 
                 }
@@ -194,17 +194,17 @@ public class J_ModelControl : BasicBehaviour
                 {
                     // A horizontal drag turns about the camera's up axis and a vertical drag about
                     // its right axis, both in world space.
-                    float transAngle_1 = Vector3.Dot(camTrans.right, fingureProp.m_DoubleMoveDir) / 2;
-                    float transAngle_2 = Vector3.Dot(camTrans.up, fingureProp.m_DoubleMoveDir) / 2;
-                    transform.Rotate(camTrans.up, -transAngle_1 * Time.deltaTime * m_RotationSpeed, Space.World);
-                    transform.Rotate(camTrans.right, transAngle_2 * Time.deltaTime * m_RotationSpeed, Space.World);
+                    float horizontalAngle = Vector3.Dot(camTrans.right, fingureProp.m_DoubleMoveDir) / 2;
+                    float verticalAngle = Vector3.Dot(camTrans.up, fingureProp.m_DoubleMoveDir) / 2;
+                    transform.Rotate(camTrans.up, -horizontalAngle * Time.deltaTime * m_RotationSpeed, Space.World);
+                    transform.Rotate(camTrans.right, verticalAngle * Time.deltaTime * m_RotationSpeed, Space.World);
                 }
             }
         }
-        var mStatus = myCloudRecoTrackableEventHandler.currStatus;
+        var status = myCloudRecoTrackableEventHandler.currStatus;
         // A one-finger drag moves the model only in these three statuses. While the status is
         // TRACKED, the drag does not move it.
-        if (m_canMove && (mStatus == TrackableBehaviour.Status.NOT_FOUND || mStatus == TrackableBehaviour.Status.EXTENDED_TRACKED || mStatus == TrackableBehaviour.Status.UNKNOWN))
+        if (m_canMove && (status == TrackableBehaviour.Status.NOT_FOUND || status == TrackableBehaviour.Status.EXTENDED_TRACKED || status == TrackableBehaviour.Status.UNKNOWN))
         {
             Vector3 dt = Vector3.zero;
             if (isWithGyro)
@@ -216,9 +216,9 @@ public class J_ModelControl : BasicBehaviour
                 // A drag along screen-up moves the model in depth, and a sideways drag moves it to
                 // the side. For example, at distance 10 a 16 px drag gives 16*10/8 = 20 units, and
                 // a lerp factor of about 0.016 applies about 0.32 of them this frame.
-                dt += camForward.normalized * Vector3.Dot(posMove1.normalized, fingureProp.m_SingleMoveDir) * tScreenPos.z / 8;
+                dt += camForward.normalized * Vector3.Dot(screenUpDir.normalized, fingureProp.m_SingleMoveDir) * tScreenPos.z / 8;
                 Vector3 camSide = Vector3.Cross(camForward, Vector3.up);
-                dt += camSide.normalized * Vector3.Dot(posMove2.normalized, fingureProp.m_SingleMoveDir) * tScreenPos.z / 23;
+                dt += camSide.normalized * Vector3.Dot(screenSideDir.normalized, fingureProp.m_SingleMoveDir) * tScreenPos.z / 23;
                 // Keeps the model at its current height.
                 dt.y = 0;
                 // The step is capped at 2500 units before the lerp.
@@ -349,7 +349,7 @@ public class J_ModelControl : BasicBehaviour
     public int _CheckFingureEffect(J_FingureGestureControl._FingureGestureID fingureID, out Vector3 fingureDelayDir)
     {
         fingureDelayDir = Vector3.zero;
-        var tempDic = MyImageTargetBehaviour.targetInfo.Gestures;
+        var gestures = MyImageTargetBehaviour.targetInfo.Gestures;
         switch (fingureID)
         {
             case J_FingureGestureControl._FingureGestureID._SingleMove:
@@ -365,7 +365,7 @@ public class J_ModelControl : BasicBehaviour
                 fingureDelayDir = J_FingureGestureControl._GetDoubleClockwiseRotDelay();
                 break;
         }
-        return tempDic[(int)fingureID].Option;
+        return gestures[(int)fingureID].Option;
     }
     #endregion
 
@@ -403,12 +403,12 @@ public class J_ModelControl : BasicBehaviour
             }
             if (_isRightBtnDown)
             {
-                Vector3 oneDt = Input.mousePosition - _oldRightMouseBtnPos;
-                oneDt.z = 0;
-                float transAngle_1 = Vector3.Dot(Vector3.right, oneDt) / 2;
-                float transAngle_2 = Vector3.Dot(Vector3.up, oneDt) / 2;
-                transform.Rotate(Camera.main.transform.up, -transAngle_1 * Time.deltaTime * m_RotationSpeed, Space.World);
-                transform.Rotate(Camera.main.transform.right, transAngle_2 * Time.deltaTime * m_RotationSpeed, Space.World);
+                Vector3 dragDelta = Input.mousePosition - _oldRightMouseBtnPos;
+                dragDelta.z = 0;
+                float horizontalAngle = Vector3.Dot(Vector3.right, dragDelta) / 2;
+                float verticalAngle = Vector3.Dot(Vector3.up, dragDelta) / 2;
+                transform.Rotate(Camera.main.transform.up, -horizontalAngle * Time.deltaTime * m_RotationSpeed, Space.World);
+                transform.Rotate(Camera.main.transform.right, verticalAngle * Time.deltaTime * m_RotationSpeed, Space.World);
                 _oldRightMouseBtnPos = Input.mousePosition;
             }
         }

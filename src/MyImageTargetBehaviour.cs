@@ -284,16 +284,16 @@ public class MyImageTargetBehaviour : MonoBehaviour {
         downloadList.Remove(assetName);
         if (success)
         {
-            ConfigManager.stVersion _version = ConfigManager.localVersion[subId];
+            ConfigManager.stVersion storedVersion = ConfigManager.localVersion[subId];
             if (assetName.Contains(GlobalDefine.luaExt))
             {
-                _version.UpdateLuaVersion(version);
+                storedVersion.UpdateLuaVersion(version);
             }
             else {
-                _version.UpdateResVersion(version);
+                storedVersion.UpdateResVersion(version);
 
             }
-            ConfigManager.localVersion[subId] = _version;
+            ConfigManager.localVersion[subId] = storedVersion;
         }
         else {
             if (!assetName.Contains(GlobalDefine.luaExt))
@@ -360,9 +360,9 @@ public class MyImageTargetBehaviour : MonoBehaviour {
                             GameObject button2DObject = TargetManager.create2DObject(this.Content, bundlePath);
                             button2DObject.name = "Btn_" + subInfo.subId;
                             setPositon(button2DObject, subInfo);
-                            ObjectData buttonData1 = button2DObject.AddComponent<ObjectData>();
-                            buttonData1.ID = subInfo.subId;
-                            buttonData1.ActiveLua = subInfo.luaVersion > 0;
+                            ObjectData buttonData = button2DObject.AddComponent<ObjectData>();
+                            buttonData.ID = subInfo.subId;
+                            buttonData.ActiveLua = subInfo.luaVersion > 0;
                             button2DObject.AddComponent<ActionParse>().parseJson(subInfo.actions);
                             button2DObject.AddComponent<BasicBehaviour>().ModuleName = targetInfo.ModuleName;
                             break;
@@ -386,9 +386,9 @@ public class MyImageTargetBehaviour : MonoBehaviour {
                             MyHelper.showLogMsg("sttVideo--" + bundlePath);
                             videoPath = bundlePath;
                         
-                            bool _autoPlay = subInfo.flag1 == 1;
-                            bool _loop = subInfo.flag2 == 1;
-                            GameObject videoObject = TargetManager.createVideoObject(this.Content, _autoPlay, _loop);
+                            bool videoAutoPlay = subInfo.flag1 == 1;
+                            bool videoLoop = subInfo.flag2 == 1;
+                            GameObject videoObject = TargetManager.createVideoObject(this.Content, videoAutoPlay, videoLoop);
                             videoObject.name = "Video_" + subInfo.subId;
                             videoObject.tag = "Video";
                             videoObject.transform.position = Vector3.zero;

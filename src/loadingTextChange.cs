@@ -92,10 +92,10 @@ public class loadingTextChange : MonoBehaviour {
      */
 	IEnumerator loadingTxtJump(){
 		AsyncOperation async = null;
-		float iLength = m_listJumpTxt.Length;
+		float letterCount = m_listJumpTxt.Length;
 		// The total jump time is shared between letters, e.g. 0.8 s over 4 letters gives 0.2 s
 		// each. An empty list divides by zero and then indexes out of range.
-		float eachTime = m_jumpTime / iLength;
+		float eachTime = m_jumpTime / letterCount;
 		int i=0;
 		// At most 20 letter steps run, and the level load can begin only after step 10, so the
 		// animation always shows for a minimum time even when login is fast.
@@ -111,7 +111,7 @@ public class loadingTextChange : MonoBehaviour {
 			//文字回原来的位置
 			pos.y = 0;
 			m_listJumpTxt[index].transform.localPosition = pos;
-			if (++index > iLength - 1) {
+			if (++index > letterCount - 1) {
 				yield return new WaitForSeconds(eachTime);
 				index = 0;
 			}

@@ -229,8 +229,8 @@ public class myCloudRecoTrackableEventHandler : MonoBehaviour, ITrackableEventHa
                 if(MyImageTargetBehaviour.targetInfo.extendTrack || MyImageTargetBehaviour.m_IsNew)
                 {
                     VideoPlaybackBehaviour[] components = GetComponentsInChildren<VideoPlaybackBehaviour>(true);
-                    foreach(VideoPlaybackBehaviour ctm in components){
-                        MyHelper.Instance.setVideoToCamera(Camera.main,ctm);
+                    foreach(VideoPlaybackBehaviour video in components){
+                        MyHelper.Instance.setVideoToCamera(Camera.main,video);
                     }
                 }
                 else{
