@@ -1,6 +1,5 @@
 using LuaInterface;
 using UnityEngine;
-using LuaFramework;
 
 public class CSharpHelper : MonoBehaviour 
 {

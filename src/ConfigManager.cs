@@ -2,7 +2,6 @@ using UnityEngine;
 using System.IO;
 using LitJson;
 using System.Collections.Generic;
-using LuaFramework;
 
 
 public class ConfigManager : MonoBehaviour

@@ -1,5 +1,3 @@
-using System.Resources;
-using System.Runtime.CompilerServices;
 using UnityEngine;
         /// <summary>
         /// Holds scene-wide static flags and references. Inst lives only between Awake and

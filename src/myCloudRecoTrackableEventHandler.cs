@@ -132,7 +132,6 @@ public class myCloudRecoTrackableEventHandler : MonoBehaviour, ITrackableEventHa
         // re-enabled.
         Renderer[] rendererComponents = GetComponentsInChildren<Renderer>(true);
         Collider[] colliderComponents = GetComponentsInChildren<Collider>(true);
-        VideoPlaybackBehaviour[] components = GetComponentsInChildren<VideoPlaybackBehaviour>(true);
 
         foreach (Renderer component in rendererComponents)
             component.enabled = true;

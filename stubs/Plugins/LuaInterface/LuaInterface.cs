@@ -7,12 +7,6 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 
-namespace LuaFramework
-{
-    /// <summary>Only the namespace is used by the scripts.</summary>
-    public static class LuaFrameworkNamespace { }
-}
-
 namespace LuaInterface
 {
     public class LuaFunction
