@@ -99,15 +99,6 @@ public class ShareRecMgr : MonoBehaviour
                     return;
                 }
 
-                int os = -1;
-                if (Application.platform == RuntimePlatform.Android)
-                {
-                    os = 0;
-                }
-                else if (Application.platform == RuntimePlatform.IPhonePlayer)
-                {
-                    os = 1;
-                }
                 if (Application.internetReachability == NetworkReachability.NotReachable)
                 {
                     //分享失败
